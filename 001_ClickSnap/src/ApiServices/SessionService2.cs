@@ -1,0 +1,42 @@
+using ClickSnap.Shared.Extensions;
+using ClickSnap.Shared.Models;
+using ClickSnap.Shared.Settings;
+using ClickSnap.Shared.Services;
+using Xamarin.Forms;
+using ClickSnap.Shared.Common;
+
+namespace ApiServices
+{
+    internal class SessionService2 : ISessionService
+    {
+        public UserSessionModel GetUserSession()
+        {
+            return Settings.UserSession;
+        }
+
+        public void SetUserSession(UserSessionModel model)
+        {
+            Settings.UserSession = model;
+        }
+
+        /// <summary>
+        /// A stored session only counts when it passes IsValid; null gives false.
+        /// </summary>
+        public bool IsUserLoggedIn()
+        {
+            var userSessionModel = GetUserSession();
+            var isValid = userSessionModel != null && userSessionModel.IsValid();
+            return isValid;
+        }
+
+        /// <summary>
+        /// The session is cleared before the message is sent, so subscribers already see the user
+        /// as logged out; the bool sent tells them whether the session expired.
+        /// </summary>
+        public void LogoutUser(bool sessionExpired = false)
+        {
+            Settings.UserSession = null;
+            MessagingCenter.Send(new MessageModel<bool>(sessionExpired), MessageNames.UserLoggedOut);
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System.IO;
+using System.Security.Cryptography;
+
+namespace ApiServices
+{
+    internal class StreamDecryptor
+    {
+
+        public static System.IO.MemoryStream Decrypt(Stream input)
+        {
+            MemoryStream memoryStream = default(MemoryStream);
+
+            var binaryReader = new BinaryReader(input);
+            var aesAlg = Aes.Create();
+
+            var isEncrypted = binaryReader.ReadBoolean();
+            var isCompressed = binaryReader.ReadBoolean();
+
+            var headersSize = binaryReader.ReadUInt16();
+            var endodedHeaderBytes = new byte[headersSize];
+            binaryReader.Read(endodedHeaderBytes, 0, headersSize);
+
+            var streamKey = new byte[4];
+            var keyLength = binaryReader.Read(streamKey, 0, 4);
+
+            for (var index = 0; index < headersSize; index++)
+            {
+                endodedHeaderBytes[index] = (byte)(endodedHeaderBytes[index] ^ streamKey[index % 4]);
+            }
+
+            var headerReader = new BinaryReader(new MemoryStream(endodedHeaderBytes, false));
+            headerReader.ReadString();
+            headerReader.ReadBoolean();
+            var ivLength = headerReader.ReadByte();
+            var iv = new byte[ivLength];
+            headerReader.Read(iv, 0, ivLength);
+            aesAlg.IV = iv;
+            var aesKeyLength = headerReader.ReadByte();
+            var aesKey = new byte[aesKeyLength];
+            headerReader.Read(aesKey, 0, aesKeyLength);
+
+            aesAlg.Key = aesKey;
+            memoryStream = new MemoryStream();
+
+            if (isEncrypted)
+            {
+                using (var cryptoStream = new CryptoStream(input, aesAlg.CreateDecryptor(), CryptoStreamMode.Read))
+                {
+                    if (isCompressed)
+                    {
+                        t.a(cryptoStream, memoryStream);
+                    }
+                    else
+                    {
+                        CopyStream(cryptoStream, memoryStream);
+                    }
+                }
+            }
+            else if (isCompressed)
+            {
+                t.a(input, memoryStream);
+            }
+            else
+            {
+                CopyStream(input, memoryStream);
+            }
+            memoryStream.Position = 0L;
+            return memoryStream;
+        }
+
+        private static void CopyStream(Stream inputStream, Stream outputStream)
+        {
+            var buffer = new byte[4096];
+            while (true)
+            {
+                int bytesRead = inputStream.Read(buffer, 0, buffer.Length);
+                if (bytesRead <= 0)
+                {
+                    break;
+                }
+                outputStream.Write(buffer, 0, bytesRead);
+            }
+        }
+    }
+}

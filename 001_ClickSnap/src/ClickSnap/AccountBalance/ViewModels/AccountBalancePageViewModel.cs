@@ -1,0 +1,84 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using ClickSnap.AccountBalance.Models;
+using ClickSnap.Shared.Api.Services;
+using ClickSnap.Shared.Commands;
+using ClickSnap.Shared.Services;
+using ClickSnap.Shared.ViewModels;
+using Plugin.Connectivity;
+using Xamarin.Forms;
+
+namespace ClickSnap.AccountBalance.ViewModels
+{
+    /// <summary>
+    /// View model for the balance page; its command loads the user's cashback total and account
+    /// link from the account service.
+    /// </summary>
+    public class AccountBalancePageViewModel : BasePageViewModel
+    {
+        private readonly IApiAccountService ab;
+        private readonly IDialogService p;
+        protected AccountBalanceModel accountBalanceModel;
+        protected decimal amount;
+        protected string account;
+        protected RelayCommand loadAccountBalanceCommand;
+
+        public decimal Amount
+        {
+            get => amount;
+            set
+            {
+                amount = value;
+                OnPropertyChanged(nameof(Amount));
+            }
+        }
+        public string AccountUrl
+        {
+            get => account;
+            set
+            {
+                account = value;
+                OnPropertyChanged(nameof(AccountUrl));
+            }
+        }
+
+        /// <summary>
+        /// Created on first access and reused, so bindings always see the same command instance.
+        /// </summary>
+        public RelayCommand LoadAccountBalanceCommand => loadAccountBalanceCommand ??= new RelayCommand(CheckForLoadAccountBalance);
+
+        public AccountBalancePageViewModel(IApiAccountService account, IDialogService dialogs)
+        {
+            ab = account;
+            p = dialogs;
+        }
+
+        protected async Task LoadAccountBalance()
+        {
+            // Offline is checked before the busy flag, so a request while offline always shows the
+            // warning and clears the busy state.
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                UserDialogExtensions.ShowNoInternetError(p);
+                IsBusy = false;
+            }
+            else if (!IsBusy)
+            {
+                IsBusy = true;
+                AccountBalanceModel accountBalance = await ab.GetAccountBalance();
+                // Both bound properties are set from this one response, keeping amount and link
+                // consistent.
+                accountBalanceModel = accountBalance;
+                Amount = accountBalanceModel.TotalCashback;
+                AccountUrl = accountBalanceModel.AccountUrl;
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// The cancellation token is not passed on; a started load always runs to completion.
+        /// </summary>
+        private async Task CheckForLoadAccountBalance(CancellationToken fn) => await LoadAccountBalance();
+    }
+}

@@ -1,0 +1,13 @@
+namespace ClickSnap.Main.Models
+{
+    public enum MenuItemType
+    {
+        Deals,
+        Account,
+        ReceiptUpload,
+        Help,
+        Settings,
+        SignIn,
+        SignOut
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using ClickSnap.Deals.ViewModels;
+using ClickSnap.ExpiryPasswordReset.Views;
+using ClickSnap.Shared.Api.Models.ClickSnap.StaticContent;
+using ClickSnap.Shared.Common;
+using ClickSnap.Shared.Api.Services;
+using ClickSnap.Shared.Commands;
+using ClickSnap.Shared.Services;
+using ClickSnap.SignInJoin.Models;
+using ClickSnap.SignInJoin.ViewModels;
+using ClickSnap.Shared.ViewModels;
+using ClickSnap.Shared.Api.Models.Services;
+using Plugin.Connectivity;
+using Xamarin.Forms;
+
+namespace ClickSnap.SettingsSection.ViewModels
+{
+    public class SettingsPageViewModel : BasePageViewModel
+    {
+        private readonly IDialogService dialogService;
+
+        private readonly IApiConsentsService apiConsentsService;
+
+        private readonly IApiStaticContentService apiStaticContentService;
+
+        private ClickSnap.Shared.Commands.RelayCommand loadCommand;
+
+        private ClickSnap.Shared.Commands.RelayCommand saveCommand;
+
+        private Command<SignInJoinType> openViewCommand;
+
+        private bool marketingConsent;
+
+        private bool marketingConsentLoaded;
+
+        public RelayCommand LoadCommand => loadCommand ?? (loadCommand = new ClickSnap.Shared.Commands.RelayCommand((CancellationToken token) => OnLoadCommand(token)));
+
+        public RelayCommand SaveCommand => saveCommand ?? (saveCommand = new ClickSnap.Shared.Commands.RelayCommand((CancellationToken token) => OnSaveCommand(token)));
+
+        public Command<SignInJoinType> OpenViewCommand => openViewCommand ?? (openViewCommand = new Command<SignInJoinType>(OnOpenViewCommand));
+
+        public bool MarketingConsent
+        {
+            get
+            {
+                return marketingConsent;
+            }
+            set
+            {
+                var oldValue = marketingConsent;
+                var hasNewValue = oldValue != value;
+
+                // Only a real change triggers a save; reassigning the same value sends no request.
+                if (hasNewValue)
+                {
+                    // The field is set and change-notified before the save runs, so SaveConsent
+                    // sends the new value and SaveError can invert it on failure.
+                    SetMarketingConsent(value);
+                    SaveCommand.Execute(null);
+                }
+            }
+        }
+
+        private void SetMarketingConsent(bool propertyValue)
+        {
+            marketingConsent = propertyValue;
+            OnPropertyChanged(nameof(MarketingConsent));
+        }
+
+        public bool MarketingConsentLoaded
+        {
+            get
+            {
+                return marketingConsentLoaded;
+            }
+            set
+            {
+                var oldValue = marketingConsentLoaded;
+                var hasNewValue = oldValue != value;
+
+                if (hasNewValue)
+                {
+                    marketingConsentLoaded = value;
+                    OnPropertyChanged(nameof(marketingConsentLoaded));
+                }
+            }
+        }
+
+        public SettingsPageViewModel(
+            IApiConsentsService consents,
+            IDialogService dialogs,
+            IApiStaticContentService staticApi)
+        {
+            apiConsentsService = consents;
+
+            Title = "Settings";
+
+            dialogService = dialogs;
+            apiStaticContentService = staticApi;
+
+            // RelayCommand reports exceptions through Error rather than throwing to the caller, so
+            // these handlers are where failures get cleaned up.
+            LoadCommand.Error += LoadCendError;
+            SaveCommand.Error += SaveError;
+        }
+
+        private async Task LoadConsents()
+        {
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                dialogService.ToastNoNetwork();
+                // IsBusy is cleared even though this call never set it.
+                IsBusy = false;
+                return;
+            }
+
+            if (IsBusy)
+            {
+                return;
+            }
+
+            IsBusy = true;
+
+            var consent = await apiConsentsService.GetMarketingConsent();
+
+            // Loading goes through SetMarketingConsent rather than the MarketingConsent setter so
+            // that showing the stored value never triggers a save.
+            SetMarketingConsent(consent);
+
+            IsBusy = false;
+        }
+
+        private void LoadCendError(Exception ex)
+        {
+            // Clears the busy flag after a failed load so that later loads and saves are not
+            // blocked by the IsBusy check.
+            IsBusy = false;
+        }
+
+        private async Task SaveConsent()
+        {
+            // When offline this returns after the toast without reverting the switch, so the
+            // switch shows a value that was not saved.
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                dialogService.ToastNoNetwork();
+                IsBusy = false;
+                return;
+            }
+
+            // A save that starts while a load or another save is running returns without saving,
+            // and the switch keeps its new value.
+            if (IsBusy)
+            {
+                return;
+            }
+
+            IsBusy = true;
+            await Task.Delay(105);
+            // Only marketing consent is sent; the other consent fields are left null.
+            await apiConsentsService.OptInUser(new ConsentsModel
+            {
+                ClicksnapGdprConsent = null,
+                ZalmevoTermsConditionsAndPrivacy = null,
+                MarketingConsent = MarketingConsent
+            });
+            IsBusy = false;
+        }
+
+        private void SaveError(Exception ex)
+        {
+            // Saving failed after the switch had already flipped, so inverting restores the value
+            // the user had before the toggle.
+            SetMarketingConsent(!MarketingConsent);
+
+            IsBusy = false;
+
+            dialogService.ShowAlert(null, "Failed to change value, please try again later.", "Ok");
+        }
+
+        private async Task OnLoadCommand(CancellationToken token)
+        {
+            await LoadConsents();
+        }
+
+        private async Task OnSaveCommand(CancellationToken token)
+        {
+            await SaveConsent();
+        }
+
+        /// <summary>
+        /// async void because Command&lt;T&gt; takes a void delegate; an exception thrown here is
+        /// not caught by a command Error handler.
+        /// </summary>
+        private async void OnOpenViewCommand(SignInJoinType view)
+        {
+            await OpenViewCommandClick(view);
+        }
+
+        private async Task OpenViewCommandClick(SignInJoinType view)
+        {
+            ContentPage page = null;
+
+            switch (view)
+            {
+                case SignInJoinType.TermsAndConditions:
+                    page = new TermsAndConditions(new TermsAndConditionsViewModel(apiStaticContentService, dialogService, StaticContentTypes.SimplyClickTermsAndConditions));
+                    break;
+                // Only TermsAndConditions opens a page; any other value does nothing.
+                default:
+                    return;
+            }
+
+            if (page != null)
+            {
+                await Navigation.PushAsync(page, false);
+            }
+        }
+    }
+}

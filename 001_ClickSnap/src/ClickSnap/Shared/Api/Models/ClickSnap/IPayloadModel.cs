@@ -1,0 +1,8 @@
+namespace ClickSnap.Shared.Api.Models.ClickSnap
+{
+    public interface IPayloadModel
+    {
+        IPayloadWrapperModel Result { get; }
+        bool IsSuccess();
+    }
+}

@@ -1,0 +1,22 @@
+using AutoMapper;
+using System;
+
+namespace ClickSnap.Shared.AutoMapper.Extensions
+{
+    public static class AutoMapperExtensions
+    {
+        public static class Configuration
+        {
+            /// <summary>
+            /// Returns null until the app assigns a real factory, so Map fails before that.
+            /// </summary>
+            public static Func<IMapper> Factory = () => null;
+        }
+
+        /// <summary>
+        /// Lets a source marked with its target type map itself through the shared mapper.
+        /// </summary>
+        public static T Map<T>(this IMapTo<T> source) =>
+            Configuration.Factory().Map<T>(source);
+    }
+}

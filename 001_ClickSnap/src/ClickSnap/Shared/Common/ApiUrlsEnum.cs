@@ -1,0 +1,8 @@
+namespace ClickSnap.Shared.Common
+{
+    public enum ApiUrlsEnum
+    {
+        Normal,
+        Secure
+    }
+}

@@ -1,0 +1,4 @@
+namespace ClickSnap.Shared.Common
+{
+    public delegate void CommandHandler<T>(T args);
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ClickSnap.Shared.Common
+{
+    [Flags]
+    public enum CommandStateType
+    {
+        Executing,
+        Finished
+    }
+}

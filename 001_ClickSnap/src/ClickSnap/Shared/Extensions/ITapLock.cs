@@ -1,0 +1,7 @@
+namespace ClickSnap.Shared.Extensions
+{
+    public interface ITapLock
+    {
+        TapLock TapLock { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClickSnap.Shared.Extensions
+{
+    public struct TapLock
+    {
+        public bool IsLocked;
+    }
+}

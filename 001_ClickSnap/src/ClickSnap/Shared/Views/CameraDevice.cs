@@ -1,0 +1,8 @@
+namespace ClickSnap.Shared.Views
+{
+    public enum CameraDevice
+    {
+        Rear,
+        Front
+    }
+}

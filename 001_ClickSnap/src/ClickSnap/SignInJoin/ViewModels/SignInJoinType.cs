@@ -1,0 +1,13 @@
+namespace ClickSnap.SignInJoin.ViewModels
+{
+    public enum SignInJoinType
+    {
+        LandingView,
+        SignIn,
+        Join,
+        ForgotPassword,
+        AccountHolderAgreement,
+        CashbackServiceAgreement,
+        MarketingConsent
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using ClickSnap.Shared.Views;
+using Xamarin.Forms;
+
+namespace ClickSnap
+{
+    public partial class TermsAndConditions : BaseSingleContentPage
+    {
+        public TermsAndConditions(Deals.ViewModels.TermsAndConditionsViewModel viewmodel)
+        {
+            InitializeComponent();
+            BindingContext = viewmodel;
+            // Email and phone links are handed to the OS and cancelled in the web view, which
+            // cannot load these schemes.
+            this.TermsWebView.Navigating += (f, g) =>
+            {
+                if (g.Url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase)
+                    || g.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase)) {
+                    try {
+                        // Failures opening the link are swallowed; navigation is still cancelled.
+                        Device.OpenUri(new Uri(g.Url));
+                    } catch {}
+                    g.Cancel = true;
+                }
+            };
+        }
+
+        public Deals.ViewModels.TermsAndConditionsViewModel ViewModel
+        {
+            get
+            {
+                return BindingContext as Deals.ViewModels.TermsAndConditionsViewModel;
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Skips refresh when there is no view model, URL or command, so the page stays as
+            // bound.
+            if (ViewModel == null || string.IsNullOrEmpty(ViewModel.Url) || ViewModel.RefreshCommand == null)
+                return;
+            ViewModel.RefreshCommand.Execute(null);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Autofac;
+using ClickSnap.Droid.Helpers;
+using ClickSnap.Droid.Shared.Providers;
+using ClickSnap.Droid.Shared.Services;
+using ClickSnap.Shared.Api;
+using ClickSnap.Shared.Api.Authentication;
+using ClickSnap.Shared.Autofac;
+using ClickSnap.Shared.Helpers;
+using ClickSnap.Shared.Logs;
+using ClickSnap.Shared.Providers;
+using ClickSnap.Shared.Services;
+
+namespace ClickSnap.Droid.Shared.Autofac.Modules
+{
+    public class ServicesModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            // Transient registration: every resolve creates a new provider.
+            builder.RegisterType<CryptographyProvider>().As<ICryptographyProvider>();
+            builder.RegisterType<CryptographyProvider.CryptographyHashAlgorithm>().As<IHashAlgorithm>();
+            // The device info singleton is registered as an existing instance, so the container
+            // shares it and creates none of its own.
+            builder.RegisterInstance(DeviceInfoProvider.Instance).As<IDeviceInfoProvider>();
+            builder.RegisterType<global::ClickSnap.Droid.Helpers.StatusBar>().As<IStatusBarHelper>();
+        }
+    }
+}
