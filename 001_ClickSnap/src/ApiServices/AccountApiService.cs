@@ -58,7 +58,7 @@ namespace ApiServices
 
             // Any missing level of the reply, from the reply itself to the account, gives null
             // instead of an exception, so callers must handle a null balance.
-            return userData?.Result?.Data?.Account?.Map<AccountBalanceModel>();
+            return userData?.Result?.Data?.UserData?.Map<AccountBalanceModel>();
         }
     }
 }

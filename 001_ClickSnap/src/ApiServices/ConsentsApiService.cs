@@ -35,11 +35,11 @@ namespace ApiServices
         /// <returns>Task.</returns>
         public async Task OptInUser(IConsentsModel model)
         {
-            // Each consent maps to 1 or 0 when it reads as a boolean, and to -1 when it does not;
-            // for example, unset over-16 with third-party true gives the values -1 and 1.
-            var cost = model.ConsentsTormeNix.Boolean()?.Boolean2Int() ?? -1;
-            var overAge = model.ConsentsOver16.Boolean()?.Boolean2Int() ?? -1;
-            var thirdParty = model.ConsentsThirdParty.Boolean()?.Boolean2Int() ?? -1;
+            // Each consent maps to 1 or 0 when it is set, and to -1 when it is not; for example,
+            // an unset terms consent with marketing true gives the values -1 and 1.
+            var cost = model.ClicksnapGdprConsent?.Boolean2Int() ?? -1;
+            var overAge = model.ZalmevoTermsConditionsAndPrivacy?.Boolean2Int() ?? -1;
+            var thirdParty = model.MarketingConsent?.Boolean2Int() ?? -1;
 
             // This envelope is the same as the one read back by GetMarketingConsent, except that
             // it carries the three consent values.
@@ -99,7 +99,7 @@ namespace ApiServices
 
             // A missing reply or missing data gives false, so an absent value and a refused
             // consent look the same to callers.
-            return userData?.Result?.Data?.ToBool() ?? false;
+            return userData?.Result?.Data?.MarketingSubscriptionCurrentState ?? false;
         }
     }
 }

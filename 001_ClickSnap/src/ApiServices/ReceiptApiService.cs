@@ -56,7 +56,7 @@ namespace ApiServices
         {
             if (model != null)
             {
-                var parts = model.GetUploadParts();
+                var parts = model.FilePaths;
                 // Overall progress is measured in bytes across all parts, so each part's stream
                 // length is read up front; e.g. photos of 200 KB and 300 KB give a total of 500
                 // KB.
@@ -74,7 +74,7 @@ namespace ApiServices
                     // The counter is raised before each later upload, so the part index sent is
                     // the updated count.
                     model.UploadedParts += 1;
-                    await this.UploadPhotoAsync(file, tProgress, token, model.UploadedParts, model.TotalParts);
+                    await this.UploadPhotoAsync(file, tProgress, token, model.UploadedParts, model.FilePaths.Count);
                 }
 
                 await this.SubmitReceiptAsync(model);
@@ -88,7 +88,7 @@ namespace ApiServices
             var content = new ProgressableStreamContent(file.GetStream(), progress, 65 * 1024);
             var response = await this.PutAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiUploadReceiptModel>>>(String.Format("?part={0}/{1}", partIndex, totalParts), content, token);
 
-            return response?.Result?.Data?.Id ?? -1;
+            return response?.Result?.Data?.GroupId ?? -1;
         }
 
         protected async Task SubmitReceiptAsync(ReceiptUploadModel model)
@@ -97,8 +97,8 @@ namespace ApiServices
                 {"source", "mobile" },
                 {"action", "api_deals_submit_instore_receipt" },
                 {"version", Assembly.GetAssembly(typeof(ReceiptApiService)).GetName().Version.ToString() + "_MOBILE_ANDROID" },
-                {"receiptParts", new object[]{ model.TotalParts, model.RetailerId, new Dictionary<string, object> {
-                    {"receiptDate", model.ReceiptFor.ToString("yyyy-MM-dd") },
+                {"receiptParts", new object[]{ model.FilePaths.Count, model.RetailerId, new Dictionary<string, object> {
+                    {"receiptDate", model.ReceiptDate.ToString("yyyy-MM-dd") },
                     {"receiptTotal", model.ReceiptTotal }
                 }}}
             };
@@ -109,7 +109,7 @@ namespace ApiServices
             // The receipt id is set only when every level of the response is present.
             if (uploadRequest.Result != null && uploadRequest.Result.Result != null && uploadRequest.Result.Result.Data != null)
             {
-                model.InstoreReceiptId = uploadRequest.Result.Result.Data.InstoreReceipt_Id;
+                model.InstoreReceiptId = uploadRequest.Result.Result.Data.InstoreReceiptId;
             }
         }
     }

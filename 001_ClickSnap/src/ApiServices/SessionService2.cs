@@ -1,6 +1,6 @@
 using ClickSnap.Shared.Extensions;
 using ClickSnap.Shared.Models;
-using ClickSnap.Shared.Settings;
+using ClickSnap.Helpers;
 using ClickSnap.Shared.Services;
 using Xamarin.Forms;
 using ClickSnap.Shared.Common;

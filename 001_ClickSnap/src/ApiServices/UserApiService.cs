@@ -7,13 +7,11 @@ using ClickSnap.Shared.Api.Authentication;
 using ClickSnap.Shared.Api.Models.ClickSnap;
 using ClickSnap.Shared.Api.Models.ClickSnap.Login;
 using ClickSnap.Shared.Api.Services;
-using ClickSnap.Shared.ApiShared;
 using ClickSnap.Shared.AutoMapper.Extensions;
 using ClickSnap.Shared.Common;
 using ClickSnap.Shared.Models;
 using ClickSnap.Shared.Services;
 using ClickSnap.SignInJoin.Models;
-using ClickSnapHelpers.APIMiddleWare;
 
 namespace ApiServices
 {

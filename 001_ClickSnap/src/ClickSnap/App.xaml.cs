@@ -7,12 +7,9 @@ using AutoMapper;
 using ClickSnap.Main.Views;
 using ClickSnap.Shared.Autofac.Modules;
 using ClickSnap.Shared.AutoMapper.Extensions;
-using ClickSnap.Shared.Services.Contracts;
 using ClickSnap.Shared.ViewModels;
 using ClickSnap.Shared.Views;
 using CommonServiceLocator;
-using TormeNix.Shared.Api.Database;
-using TormeNix.Shared.Api.Models.Account;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

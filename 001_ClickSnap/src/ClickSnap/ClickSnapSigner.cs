@@ -92,8 +92,8 @@ namespace ClickSnap
             {
                 request.Headers.Add(Headers.X_User_Session
                     , string.Format(Formats.X_User_Session
-                        , session.SessionIdentifier
-                        , this.Encrypt(secret, session.Signature)
+                        , session.SessionId
+                        , this.Encrypt(secret, session.SessionKey)
                         , this.Timestamp));
             }
         }
@@ -125,11 +125,11 @@ namespace ClickSnap
             collection.Add(
                 Headers.X_Identifier, session != null ? session.Username : "ANONYMOUS");
             collection.Add(
-                Headers.X_Device, this._deviceInfo.GetDevice());
+                Headers.X_Device, this._deviceInfo.DeviceIdentifier);
             collection.Add(
-                Headers.X_Device_Model, this._deviceInfo.GetDeviceModel());
+                Headers.X_Device_Model, this._deviceInfo.DeviceModel);
             collection.Add(
-                Headers.X_App_Version, this._deviceInfo.GetAppVersion());
+                Headers.X_App_Version, this._deviceInfo.AppVersion);
 
             // Dictionary enumeration order is unspecified, so header order is not guaranteed.
             foreach(var kvp in collection)

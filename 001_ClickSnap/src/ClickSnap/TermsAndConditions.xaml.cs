@@ -36,11 +36,10 @@ namespace ClickSnap
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Skips refresh when there is no view model, URL or command, so the page stays as
-            // bound.
-            if (ViewModel == null || string.IsNullOrEmpty(ViewModel.Url) || ViewModel.RefreshCommand == null)
+            // Skips loading when there is no view model or command, so the page stays as bound.
+            if (ViewModel == null || ViewModel.LoadCommand == null)
                 return;
-            ViewModel.RefreshCommand.Execute(null);
+            ViewModel.LoadCommand.Execute(null);
         }
     }
 }

@@ -1,3 +1,5 @@
+using ClickSnap.Shared.Models;
+using Newtonsoft.Json;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 
@@ -9,6 +11,7 @@ namespace ClickSnap.Helpers
 			/// </summary>
 			private const string settingsKey = "settings_key";
 			private static readonly string defaultValue = string.Empty;
+			private const string userSessionKey = "user_session";
 		 
 			private static ISettings AppSettings
 			{
@@ -30,6 +33,22 @@ namespace ClickSnap.Helpers
 				{
 					// Writes through to device storage on every assignment.
 					AppSettings.AddOrUpdateValue(settingsKey, value);
+				}
+			}
+
+			/// <summary>
+			/// The signed-in user's session, kept as JSON; null clears it.
+			/// </summary>
+			public static UserSessionModel UserSession
+			{
+				get
+				{
+					var json = AppSettings.GetValueOrDefault(userSessionKey, null);
+					return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<UserSessionModel>(json);
+				}
+				set
+				{
+					AppSettings.AddOrUpdateValue(userSessionKey, value == null ? null : JsonConvert.SerializeObject(value));
 				}
 			}
 		#endregion

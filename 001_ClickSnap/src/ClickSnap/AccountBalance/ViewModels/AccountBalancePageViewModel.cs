@@ -60,13 +60,13 @@ namespace ClickSnap.AccountBalance.ViewModels
             // warning and clears the busy state.
             if (!CrossConnectivity.Current.IsConnected)
             {
-                UserDialogExtensions.ShowNoInternetError(p);
+                p.ShowNoInternetMessage();
                 IsBusy = false;
             }
             else if (!IsBusy)
             {
                 IsBusy = true;
-                AccountBalanceModel accountBalance = await ab.GetAccountBalance();
+                AccountBalanceModel accountBalance = await ab.GetUserDetailsAsync();
                 // Both bound properties are set from this one response, keeping amount and link
                 // consistent.
                 accountBalanceModel = accountBalance;

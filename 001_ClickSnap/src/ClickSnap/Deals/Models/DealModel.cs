@@ -28,6 +28,7 @@ namespace ClickSnap.Deals.Models
         public string ImageUrl { get; set; }
         public string LargeImageUrl { get; set; }
         public string ValidTime { get; set; }
+        public string DealCategory { get; set; }
 
         public string FormattedMaxRedemptions
         {

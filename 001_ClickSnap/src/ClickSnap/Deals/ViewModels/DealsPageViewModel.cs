@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Net;
 using ClickSnap.Deals.Views;
 using Plugin.Connectivity;
-using ClickSnap.Deals.Common;
 using ClickSnap.Deals.Models;
 using ClickSnap.Shared.Commands;
 using ClickSnap.Shared.Services;
@@ -141,7 +140,7 @@ namespace ClickSnap.Deals.ViewModels
 		{
 			if (!CrossConnectivity.Current.IsConnected)
 			{
-				DialogService.ShowConnectionError();
+				DialogService.ShowNoInternetMessage();
 				return;
 			}
 			// Clear before fetching so stale deals never show. If the service returns null, the
@@ -150,12 +149,12 @@ namespace ClickSnap.Deals.ViewModels
 			var data = await ApiDealsService.GetDealsAsync();
 			if (data != null)
 			{
-				// A missing UUID, or any status flag that is null or false, sends the user to the
-				// consent page. In that case this.data is not stored, so the list stays empty.
-				if (string.IsNullOrEmpty(SessionService.UUID) ||
-					!data.HasDefaultUser.HasValue || !data.HasDefaultUser.Value ||
-					!data.ConsentStatus.HasValue || !data.ConsentStatus.Value ||
-					!data.DemographicStatus.HasValue || !data.DemographicStatus.Value)
+				// A signed-in user with a consent still required or prompted goes to the consent
+				// page. In that case this.data is not stored, so the list stays empty.
+				if (SessionService.IsUserLoggedIn() &&
+					(data.ZalmevoTermsConditionsAndPrivacyRequired == true ||
+					data.ClicksnapGdprConsentRequired == true ||
+					data.MarketingConsentPrompt == true))
 				{
 					// Show a consent page if the user did not enter his or her details
 					Device.BeginInvokeOnMainThread(() => needsToLoadConsents(data));
@@ -167,8 +166,8 @@ namespace ClickSnap.Deals.ViewModels
 					// Filter only after this.data is assigned, because FilterDeals reads it. This
 					// also keeps the current retailer selection applied after a reload.
 					Deals = FilterDeals(SelectedRetailer);
-					// Favourite retailers are listed alphabetically by Description.
-					Retailers = new ObservableCollection<RetailerModel>(from r in this.data.FavouriteRetailers orderby r.Description select r);
+					// Retailers are listed alphabetically by name.
+					Retailers = new ObservableCollection<RetailerModel>(from r in this.data.Retailers orderby r.RetailerName select r);
 				}
 			}
 		}
@@ -197,16 +196,16 @@ namespace ClickSnap.Deals.ViewModels
 			{
 				// Both ends are inclusive and use local time. For example, a deal running 09:00 to
 				// 17:00 still shows at exactly 17:00.
-				return x.Start <= now && x.End >= now;
+				return x.StartTime <= now && x.EndTime >= now;
 			});
 			if (retailer != null)
-				filtered = filtered.Where(x => x.Retailers.Contains(retailer.RetailerId));
+				filtered = filtered.Where(x => x.DealRetailers.Contains(retailer.RetailerId));
 
 			// The summary text is set here as a side effect, so every filter call also updates
 			// FilterText.
-			var orderedDeals = filtered.OrderBy(x => x.Offer).ToList();
+			var orderedDeals = filtered.OrderBy(x => x.Ordinal).ToList();
 			if (retailer != null)
-				FilterText = string.Format("at {0} \n\n Searched {1} deals", retailer.Description, orderedDeals.Count);
+				FilterText = string.Format("at {0} \n\n Searched {1} deals", retailer.RetailerName, orderedDeals.Count);
 			else
 				FilterText = string.Format("Searched {0} deals", orderedDeals.Count);
 			

@@ -99,7 +99,7 @@ namespace ClickSnap.Deals.ViewModels
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
-                this.dialogs.OpenConnectionDialog();
+                this.dialogs.ShowNoInternetMessage();
                 // Cleared here in case a load was marked busy before connectivity dropped.
                 this.IsBusy = false;
                 return;
@@ -124,20 +124,20 @@ namespace ClickSnap.Deals.ViewModels
                     switch (staticContentType)
                     {
                         case StaticContentTypes.ClickSnapTermsAndConditions:
-                            htmlString = terms.ClickSnapTerms;
+                            htmlString = terms.ClickSnapTermsAndConditions;
                             break;
 
                         case StaticContentTypes.ZalmevoTermsAndConditions:
-                            htmlString = terms.ZalmevoTerms;
+                            htmlString = terms.ZalmevoTermsAndConditions;
                             break;
 
                         case StaticContentTypes.UploadReciptTips:
-                            htmlString = terms.UploadRecieptTips;
+                            htmlString = terms.UploadReciptTips;
                             break;
 
                         // Any unknown type falls back to the app's own terms.
                         default:
-                            htmlString = terms.ClickSnapTerms;
+                            htmlString = terms.ClickSnapTermsAndConditions;
                             break;
                     }
 

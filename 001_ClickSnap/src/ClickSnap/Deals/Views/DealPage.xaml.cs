@@ -33,7 +33,7 @@ namespace ClickSnap.Deals.Views
             InitializeComponent();
             BindingContext = new DealPageViewModel(deal);
             AllRetailers = retailers;
-            LoadRetailers(deal.Card.AllowedRetailers);
+            LoadRetailers(deal.DealRetailers);
             ToolbarItems.Add(new ToolbarItem("", "Camera", async () => await HandleCamera(), ToolbarItemOrder.Default, 0));
         }
 
@@ -48,14 +48,14 @@ namespace ClickSnap.Deals.Views
             };
             // Only retailers whose RetailerType appears in the deal card's AllowedRetailers are
             // shown.
-            foreach (var retailer in AllRetailers.Where(ez => filter.Contains(ez.RetailerType)))
+            foreach (var retailer in AllRetailers.Where(ez => filter.Contains(ez.RetailerId)))
             {
                 var label = new Label()
                 {
-                    Text = retailer.DisplayNameWithLocation,
+                    Text = retailer.RetailerName,
                     FontSize = 15,
                     FontAttributes = FontAttributes.Bold,
-                    TextColor = Color.FromHex(retailer.Colour),
+                    TextColor = Color.FromHex(retailer.TextColour),
                 };
                 wrapper.Children.Add(label);
             }            
@@ -108,7 +108,7 @@ namespace ClickSnap.Deals.Views
 
         protected async Task HandleCamera()
         {
-            await App.Instance.NavigationService.Navigate(MenuItemType.Scan);
+            await App.Instance.MasterPage.Navigate(MenuItemType.ReceiptUpload);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace ClickSnap.Deals.Views
 			if (deal == null)
 				return;
 
-			DealImage.Source = (ImageSource)InstanceHolder155.a(deal);
+			DealImage.Source = (ImageSource)deal.ImageUrl;
 
 			base.OnBindingContextChanged();
 		}

@@ -1,8 +1,7 @@
-using TormeNix.Shared.Services.Models;
+using ClickSnap.Shared.Services.Models;
 using ClickSnap.Deals.Models;
 using ClickSnap.Deals.ViewModels;
 using ClickSnap.Main.Models;
-using ClickSnap.Main.Services.Interfaces;
 using ClickSnap.Shared.Common;
 using ClickSnap.Shared.Models;
 using ClickSnap.Shared.Views;
@@ -47,7 +46,7 @@ namespace ClickSnap.Deals.Views
 
             Model.Navigation = Navigation;
 
-            Model.Command.Executing += StateChanged;
+            Model.LoadItemsCommand.Executing += StateChanged;
 
             NavigationPage.SetBackButtonTitle(this, "");
 
@@ -98,7 +97,7 @@ namespace ClickSnap.Deals.Views
             // a details page keeps the list; only an empty or null list triggers a fetch.
             if (Model == null || Model.IsBusy || (Model.Deals != null && Model.Deals.Count > 0))
                 return;
-            Model.Command.Execute(null);
+            Model.LoadItemsCommand.Execute(null);
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace ClickSnap.Deals.Views
             Model.Deals = new System.Collections.ObjectModel.ObservableCollection<DealModel>();
             Model.Retailers = new System.Collections.ObjectModel.ObservableCollection<RetailerModel>();
             
-            Model.Command.Execute(null);
+            Model.LoadItemsCommand.Execute(null);
         }
 
         private void ConsentGiven(EmptyMessageModel message)
@@ -160,7 +159,7 @@ namespace ClickSnap.Deals.Views
 
             if (item != null)
             {
-                await RunOnUIThreadAsync(async () =>
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     // The retailer list is passed so the details page can use it without loading
                     // it again.
@@ -184,7 +183,7 @@ namespace ClickSnap.Deals.Views
             // nothing.
             if (Model.Retailers != null && Model.Retailers.Count > 0)
             {
-                RetailerFilterPageViewModel model = new RetailerFilterPageViewModel(Model.Retailers, Model.Favourites);
+                RetailerFilterPageViewModel model = new RetailerFilterPageViewModel(Model.Retailers, Model.SelectedRetailer);
 
                 RetailerFilterPage page = new RetailerFilterPage(model);
                 page.RetailerChanged += RetailerChanged;
@@ -231,7 +230,7 @@ namespace ClickSnap.Deals.Views
         /// </summary>
         private async Task ShowAllRetailersAsync()
         {
-            await RunOnUIThreadAsync(ClearRetailerAsync);
+            await Device.InvokeOnMainThreadAsync(ClearRetailerAsync);
         }
 
         /// <summary>
@@ -264,7 +263,7 @@ namespace ClickSnap.Deals.Views
                 Model.Deals.Count <= 0)
                 return;
 
-            await CrossDependencyResolver.Current.Resolve<IMainPageService>().Navigate(MenuItemType.Camera);
+            await App.Instance.MasterPage.Navigate(MenuItemType.ReceiptUpload);
         }
 
         #endregion

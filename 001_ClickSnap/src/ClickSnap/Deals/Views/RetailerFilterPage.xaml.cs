@@ -6,8 +6,7 @@ using Xamarin.Forms.Xaml;
 using ClickSnap.Shared.Views;
 using ClickSnap.Deals.ViewModels;
 using System.Threading.Tasks;
-using ClickSnap.Deals.Strings;
-using ClickSnap.Shared.Utils;
+using ClickSnap.Shared.Extensions;
 
 namespace ClickSnap.Deals.Views
 {
@@ -36,7 +35,7 @@ namespace ClickSnap.Deals.Views
 
 		protected async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
 		{
-			await DealsViewModel.RetailerFilterSelectedWork(this, DismissScreen);
+			await TouchExtensions.AcquireTapLock(this, DismissScreen);
 		}
 
 		public async void Handle_Clicked(object sender, EventArgs e)

@@ -68,7 +68,7 @@ namespace ClickSnap.Help.ViewModels
 			// Checked before the busy guard, so an offline call also clears IsBusy even while a
 			// load is running.
 			if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
-				dialogs.NoConnectionShowMessage();
+				dialogs.ShowNoInternetMessage();
 				IsBusy = false;
 				return;
 			}
@@ -78,7 +78,7 @@ namespace ClickSnap.Help.ViewModels
 			IsBusy = true;
 
 			// If the service returns null, the previous list stays in place.
-			var helpTopics = await ApiStaticContentService.GetHelpTopics();
+			var helpTopics = await ApiStaticContentService.GetHelpTopicsAsync();
 			if (helpTopics != null) {
 				// Replacing the whole collection raises one change notification instead of one per
 				// added topic.

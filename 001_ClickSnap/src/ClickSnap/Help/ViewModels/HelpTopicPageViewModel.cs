@@ -73,7 +73,7 @@ namespace ClickSnap.Help.ViewModels
 			// The connectivity check runs even though the content is already in memory; offline,
 			// no page is built.
 			if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected) {
-				dialogs.NoConnectionShowMessage();
+				dialogs.ShowNoInternetMessage();
 				IsBusy = false;
 				return;
 			}

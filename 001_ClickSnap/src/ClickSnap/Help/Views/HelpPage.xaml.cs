@@ -62,10 +62,10 @@ namespace ClickSnap.Help.Views
 			if (_viewModel.IsBusy)
 				return;
 
-			if (_viewModel.Topics != null && _viewModel.Topics.Count > 0)
+			if (_viewModel.HelpTopics != null && _viewModel.HelpTopics.Count > 0)
 				return;
 
-			_viewModel.RefreshCommand.Execute(null);
+			_viewModel.LoadCommand.Execute(null);
 		}
 	}
 }

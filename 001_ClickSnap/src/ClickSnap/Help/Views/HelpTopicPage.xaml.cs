@@ -48,12 +48,12 @@ namespace ClickSnap.Help.Views
 
             // Loading is skipped when there is no view model, when the flag check is true, or when
             // the command is null.
-            if (ViewModel == null || InstanceHolder182.Invoke(ViewModel) || InstanceHolder136.Invoke(ViewModel) == null)
+            if (ViewModel == null || ViewModel.IsBusy || ViewModel.LoadCommand == null)
             {
                 return;
             }
 
-            InstanceHolder137.Invoke(ViewModel).Execute(null);
+            ViewModel.LoadCommand.Execute(null);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ namespace ClickSnap.Main.Models
         Help,
         Settings,
         SignIn,
-        SignOut
+        SignOut,
+        Test
     }
 }

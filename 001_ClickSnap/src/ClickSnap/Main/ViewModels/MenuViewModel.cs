@@ -19,7 +19,7 @@ namespace ClickSnap.Main.ViewModels
         public string VersionApplication
         {
             // Rebuilt on every read, e.g. a provider version "1.2" yields "V: 1.2".
-            get => "V: " + DeviceInfoProvider.GetVersion();
+            get => "V: " + DeviceInfoProvider.AppVersion;
         }
 
         protected readonly IDeviceInfoProvider DeviceInfoProvider;

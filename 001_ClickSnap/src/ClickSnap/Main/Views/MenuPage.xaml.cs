@@ -38,7 +38,7 @@ namespace ClickSnap.Main.Views
 
 		private void InitializeLogin()
 		{
-			var isloggedin = _sessionService.IsLoggedIn();
+			var isloggedin = _sessionService.IsUserLoggedIn();
 
 			CheckOut.IsVisible = isloggedin;
 			CheckIn.IsVisible = isloggedin != true;
@@ -69,7 +69,7 @@ namespace ClickSnap.Main.Views
 				SettingsLabel.Style = button;
 				FavoritesLabel.Style = button;
 
-				_vm.NavigateToRoot.Execute(MenuItemType.Deals);
+				_vm.OpenCommand.Execute(MenuItemType.Deals);
 
 				// Parameter true means sign-out succeeded; false shows a generic failure alert,
 				// though the menu is still switched to signed-out.
@@ -105,8 +105,8 @@ namespace ClickSnap.Main.Views
 			await _vm.NavigationParent.PopToRootAsync();
 
 			// A user already on Receipts stays there; any other section is reset to Deals.
-			if(_vm.NavigationParent.CurrentMenuItem != MenuItemType.Receipts)
-				_vm.NavigateToRoot.Execute(MenuItemType.Deals);
+			if(_vm.NavigationParent.CurrentPage != MenuItemType.ReceiptUpload)
+				_vm.OpenCommand.Execute(MenuItemType.Deals);
 		}
 
 		private async void OnJoinedHandler()
@@ -120,8 +120,8 @@ namespace ClickSnap.Main.Views
 
 			await _vm.NavigationParent.PopToRootAsync();
 
-			if(_vm.NavigationParent.CurrentMenuItem != MenuItemType.Receipts)
-				_vm.NavigateToRoot.Execute(MenuItemType.Deals);
+			if(_vm.NavigationParent.CurrentPage != MenuItemType.ReceiptUpload)
+				_vm.OpenCommand.Execute(MenuItemType.Deals);
 
 			_dialogService.ShowAlert("Hmm...", "Thanks for joining! Your account is all set up.", "OK");
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using ClickSnap.Deals.ViewModels;
-using ClickSnap.ExpiryPasswordReset.Views;
 using ClickSnap.Shared.Api.Models.ClickSnap.StaticContent;
 using ClickSnap.Shared.Common;
 using ClickSnap.Shared.Api.Services;
@@ -110,7 +109,7 @@ namespace ClickSnap.SettingsSection.ViewModels
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
-                dialogService.ToastNoNetwork();
+                dialogService.ShowNoInternetMessage();
                 // IsBusy is cleared even though this call never set it.
                 IsBusy = false;
                 return;
@@ -145,7 +144,7 @@ namespace ClickSnap.SettingsSection.ViewModels
             // switch shows a value that was not saved.
             if (!CrossConnectivity.Current.IsConnected)
             {
-                dialogService.ToastNoNetwork();
+                dialogService.ShowNoInternetMessage();
                 IsBusy = false;
                 return;
             }
@@ -206,7 +205,7 @@ namespace ClickSnap.SettingsSection.ViewModels
             switch (view)
             {
                 case SignInJoinType.TermsAndConditions:
-                    page = new TermsAndConditions(new TermsAndConditionsViewModel(apiStaticContentService, dialogService, StaticContentTypes.SimplyClickTermsAndConditions));
+                    page = new TermsAndConditions(new TermsAndConditionsViewModel(apiStaticContentService, dialogService, StaticContentTypes.ClickSnapTermsAndConditions));
                     break;
                 // Only TermsAndConditions opens a page; any other value does nothing.
                 default:

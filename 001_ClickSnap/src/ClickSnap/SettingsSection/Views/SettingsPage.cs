@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ClickSnap.SettingsSection.Views
 {
-    [XamlFilePath("SettingsSection\\Views\\SettingsPage.xaml")]
     public partial class SettingsPage : BaseMenuContentPage
     {
         SettingsPageViewModel ViewModel { get { return BindingContext as SettingsPageViewModel; } }
@@ -22,9 +21,9 @@ namespace ClickSnap.SettingsSection.Views
         {
             base.OnAppearing();
             // ViewModel is null when BindingContext was replaced by a non-SettingsPageViewModel;
-            // with no selected section there is nothing to open, so appearing does nothing.
-            if (this.ViewModel == null || this.ViewModel.SelectedSettingSection == null) return;
-            this.ViewModel.SelectedSettingSection.Execute(null);
+            // otherwise appearing loads the settings.
+            if (this.ViewModel == null || this.ViewModel.LoadCommand == null) return;
+            this.ViewModel.LoadCommand.Execute(null);
         }
     }
 }

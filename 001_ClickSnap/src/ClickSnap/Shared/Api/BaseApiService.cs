@@ -119,7 +119,7 @@ namespace ClickSnap.Shared.Api
         /// </summary>
         protected void CheckErrorCode(ApiClickSnapErrorModel error)
         {
-            var code = error.ErrorCode();
+            var code = error.ErrorCode;
             switch (code)
             {
                 case ApiErrorCodes.InvalidRefreshToken:
@@ -127,6 +127,9 @@ namespace ClickSnap.Shared.Api
                     break;
                 case ApiErrorCodes.Brandfest:
                     UserDialogs.Instance.HideLoading();
+                    break;
+                case ApiErrorCodes.ErrorClientDeprecated:
+                    Device.BeginInvokeOnMainThread(App.ShowClientDeprecatedMessage);
                     break;
                 default:
                     // Every code in the inclusive range
@@ -141,15 +144,15 @@ namespace ClickSnap.Shared.Api
 
                     // The alert is shown before the ApiException is thrown, so the user sees the
                     // service's description either way.
-                    if(error.ErrorName() == "CloseAccount")
+                    if(error.ErrorCode.ToString() == "CloseAccount")
                     {
-                        DialogService.ShowAlert(null, error.ErrorDescription(), "Ok");
+                        DialogService.ShowAlert(null, error.ErrorMessage, "Ok");
                         break;
                     }
 
                     break;
             }
-            throw new ApiException(error.ErrorCode(), error.ErrorDescription());
+            throw new ApiException(error.ErrorCode, error.ErrorMessage);
         }
 
         private HttpRequestMessage GetHttpRequestMessage(HttpMethod method, string path, HttpContent content = null, Dictionary<string, string> query = null)

@@ -3,6 +3,10 @@ namespace ClickSnap.Shared.Common
     public enum ApiUrlsEnum
     {
         Normal,
-        Secure
+        Secure,
+        // The services below use the secure address, as every kind but Normal does.
+        ClickSnap,
+        Services,
+        ApiUsersService
     }
 }

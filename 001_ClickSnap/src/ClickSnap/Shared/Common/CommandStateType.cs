@@ -6,6 +6,7 @@ namespace ClickSnap.Shared.Common
     public enum CommandStateType
     {
         Executing,
-        Finished
+        Finished,
+        Completed
     }
 }

@@ -11,6 +11,12 @@ namespace ClickSnap.Shared.Models
 
     public class UserSessionModel
     {
+        /// <summary>
+        /// The signed-in user's session, as the settings keep it; null when signed out.
+        /// </summary>
+        public static UserSessionModel Current => ClickSnap.Helpers.Settings.UserSession;
+
+        public string Username { get; set; }
         public long UserId { get; set; }
         public string SessionId { get; set; }
         public string SessionKey { get; set; }

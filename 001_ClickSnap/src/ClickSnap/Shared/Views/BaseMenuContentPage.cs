@@ -17,7 +17,7 @@ namespace ClickSnap.Shared.Views
                 On<iOS>().SetUseSafeArea(true);
                 // Sets the title icon by file name, so an image with this exact name has to be
                 // present in the iOS resources.
-                NavigationPage.SetTitleIcon(this, "navigationbar_title_logo.png");
+                Xamarin.Forms.NavigationPage.SetTitleIcon(this, "navigationbar_title_logo.png");
             }
         }
     }

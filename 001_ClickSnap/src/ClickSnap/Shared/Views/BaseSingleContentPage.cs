@@ -33,7 +33,7 @@ namespace ClickSnap.Shared.Views
             if (Device.RuntimePlatform == Device.iOS)
             {
                 On<iOS>().SetUseSafeArea(true);
-                NavigationPage.SetTitleIcon(this, "navigationbar_title_logo.png");
+                Xamarin.Forms.NavigationPage.SetTitleIcon(this, "navigationbar_title_logo.png");
             }
 
             // A TapLock is created for every page instance, so TapLock is non-null after

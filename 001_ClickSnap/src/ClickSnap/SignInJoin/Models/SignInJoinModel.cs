@@ -12,6 +12,13 @@ namespace ClickSnap.SignInJoin.Models
 
 		public string Password { get; set; }
 
+		/// <summary>
+		/// Flags that mark a test sign-up; null for every real one.
+		/// </summary>
+		public bool? IsTestPassword { get; set; }
+		public bool? IsTestUsername { get; set; }
+		public bool? IsTestAccount { get; set; }
+
 		[JsonProperty("zalmevo_terms_conditions_and_privacy")]
 		public bool? ZalmevoTermsConditionsAndPrivacy { get; set; }
 

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using ClickSnap.Services;
 using ClickSnap.Shared.Api.Services;
 using ClickSnap.SignInJoin.Models;
 using ClickSnap.SignInJoin.Views;
@@ -61,15 +60,15 @@ namespace ClickSnap.SignInJoin.ViewModels
                     page = ServiceLocator.Current.GetInstance<ForgotPasswordPage>();
                     break;
                 case SignInJoinType.Privacy:
-                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.Privacy));
+                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.ZalmevoTermsAndConditions));
                     break;
                 case SignInJoinType.Terms:
-                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.Terms));
+                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.ClickSnapTermsAndConditions));
                     break;
                 // Any unlisted type falls back to the Terms page, so page is never null when the
                 // switch ends.
                 default:
-                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.Terms));
+                    page = new TermsAndConditions(new TermsAndConditionsViewModel(ApiStaticContentService, DialogService, StaticContentTypes.ClickSnapTermsAndConditions));
                     break;
             }
             if (page != null)
@@ -81,7 +80,7 @@ namespace ClickSnap.SignInJoin.ViewModels
         {
             // A null or whitespace-only password also lands here and shows the email message,
             // which keeps the Length check below from running on null.
-            if (string.IsNullOrWhiteSpace(model.Email) || string.IsNullOrWhiteSpace(model.Password) || model.Email.Length < ConstantIntegers.MinEmailLength)
+            if (string.IsNullOrWhiteSpace(model.Username) || string.IsNullOrWhiteSpace(model.Password) || model.Username.Length < ConstantIntegers.MinEmailLength)
             {
                 DialogService.ShowAlert("Error!", "Please make sure the Email field is complete.", "Ok");
                 return false;

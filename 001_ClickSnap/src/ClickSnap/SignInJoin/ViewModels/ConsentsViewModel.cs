@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using ClickSnap.Shared.Api.Models.Services;
 using ClickSnap.Shared.Api.Services;
 using ClickSnap.Shared.Commands;
 using ClickSnap.Shared.Common;
@@ -40,13 +41,24 @@ namespace ClickSnap.SignInJoin.ViewModels
             }
         }
 
+        public ConsentsViewModel(IApiUsersService users, ISessionService session, IApiConsentsService consents,
+            IDialogService dialogs, IApiStaticContentService staticApi, IConsentsPromptsModel prompts)
+            : base(users, session, dialogs, staticApi)
+        {
+            this.ApiConsentsService = consents;
+            this.ConsentsPromptsModel = prompts;
+            this.ConsentsModel = new ConsentsModel();
+            // A failed opt-in ends the session, as HandleException says.
+            this.ContinueCommand.Error += this.HandleException;
+        }
+
         public bool IsModelValid
         {
             get
             {
                 // Without a cached signed-in user the model is never valid, whatever consents are
                 // set.
-                if (this.SessionService.HasUserSignedInCache()) { return this.ValidateGdpr(); }
+                if (this.SessionService.IsUserLoggedIn()) { return this.ValidateGdpr(); }
 
                 return false;
             }
@@ -65,7 +77,7 @@ namespace ClickSnap.SignInJoin.ViewModels
             // message even when consents are incomplete.
             if (!CrossConnectivity.Current.IsConnected)
             {
-                this.DialogService.ShowNoConnectionMessage();
+                this.DialogService.ShowNoInternetMessage();
                 return;
             }
 
@@ -75,6 +87,7 @@ namespace ClickSnap.SignInJoin.ViewModels
             // method.
             this.DialogService.ShowLoading(LanguageService.Current.RegisteringUser);
             await this.ApiConsentsService?.OptInUser(this.ConsentsModel);
+            this.ShowMyAccount(this);
         }
 
         protected bool ValidateGdpr()
@@ -82,9 +95,9 @@ namespace ClickSnap.SignInJoin.ViewModels
             // A consent is required only when its prompt flag is true. A null prompts model
             // requires nothing, while a required consent fails when the consents model is null or
             // its flag is false or null.
-            if (this.ConsentsPromptsModel?.ZalmevoTermsConditionsAndPrivacy == true && this.ConsentsModel?.ZalmevoTermsConditionsAndPrivacy != true) { return false; }
+            if (this.ConsentsPromptsModel?.ZalmevoTermsConditionsAndPrivacyRequired == true && this.ConsentsModel?.ZalmevoTermsConditionsAndPrivacy != true) { return false; }
 
-            if (this.ConsentsPromptsModel?.ClicksnapGdprConsent == true && this.ConsentsModel?.ClicksnapGdprConsent != true) { return false; }
+            if (this.ConsentsPromptsModel?.ClicksnapGdprConsentRequired == true && this.ConsentsModel?.ClicksnapGdprConsent != true) { return false; }
 
             return true;
         }

@@ -58,6 +58,9 @@ namespace ClickSnap.SignInJoin.ViewModels
             await this.Join();
         });
 
+        private Command backCommand;
+        public Command BackCommand => backCommand ??= new Command(async () => await Navigation.PopAsync());
+
         #endregion
 
         #region constructor
@@ -79,7 +82,7 @@ namespace ClickSnap.SignInJoin.ViewModels
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
-                this.DialogService.ShowNoInternetConnectionDialog();
+                this.DialogService.ShowNoInternetMessage();
                 return;
             }
 

@@ -8,6 +8,9 @@ namespace ClickSnap.SignInJoin.ViewModels
         ForgotPassword,
         AccountHolderAgreement,
         CashbackServiceAgreement,
-        MarketingConsent
+        MarketingConsent,
+        Terms,
+        Privacy,
+        TermsAndConditions
     }
 }

@@ -22,10 +22,14 @@ namespace ClickSnap.SignInJoin.ViewModels
 
         private readonly IApiConsentsService consents;
 
+        private readonly IApiAccountService accounts;
+
         private SignInJoinModel _signInModel
             = new SignInJoinModel();
 
         protected RelayCommand signInCommand;
+
+        private Command cancelCommand;
 
         #endregion //Fields
 
@@ -48,11 +52,14 @@ namespace ClickSnap.SignInJoin.ViewModels
             signInCommand
             ?? (signInCommand = new RelayCommand(ExecuteSignInCommand));
 
+        public Command CancelCommand => cancelCommand ?? (cancelCommand = new Command(async () => await Navigation.PopAsync()));
+
         #endregion //Properties
 
-        public SignInViewModel(IApiUsersService users, ISessionService session, IApiConsentsService consents, IDialogService dialogs, IApiStaticContentService staticApi) : base(users, session, dialogs, staticApi)
+        public SignInViewModel(IApiUsersService users, ISessionService session, IApiConsentsService consents, IDialogService dialogs, IApiStaticContentService staticApi, IApiAccountService accounts) : base(users, session, dialogs, staticApi)
         {
             this.consents = consents;
+            this.accounts = accounts;
 
             SignInCommand.Error += ExecuteError;
         }
@@ -68,7 +75,7 @@ namespace ClickSnap.SignInJoin.ViewModels
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
-                DialogHelper.GeneralNoInternet(DialogService);
+                DialogService.ShowNoInternetMessage();
                 return;
             }
 
@@ -98,11 +105,11 @@ namespace ClickSnap.SignInJoin.ViewModels
 
             DialogService.HideLoading();
 
-            // The consent check compares each flag to false, so a null flag does not count as
-            // declined. Only an explicit false on any of the three opens the consents screen.
-            if (SessionService.IsLoggedIn)
+            // The consent check compares each flag to true, so a null flag does not count as
+            // required. Only a required or prompted consent opens the consents screen.
+            if (SessionService.IsUserLoggedIn())
             {
-                if (user.ZalmevoTermsConditionsAndPrivacy == false || user.ClicksnapGdprConsent == false || user.MarketingConsent == false)
+                if (user.ZalmevoTermsConditionsAndPrivacyRequired == true || user.ClicksnapGdprConsentRequired == true || user.MarketingConsentPrompt == true)
                 {
                     // The consents branch returns here, so the balance load and the welcome alert
                     // only run for members with no declined consent.
@@ -135,6 +142,14 @@ namespace ClickSnap.SignInJoin.ViewModels
         {
             DialogService.ShowAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle,
                 AppConstants.OkMessage);
+        }
+
+        /// <summary>
+        /// Fetches the signed-in user's account details; the request is not awaited.
+        /// </summary>
+        private Task LoadAccountBalance()
+        {
+            return accounts.GetUserDetailsAsync();
         }
 
         private void ResetUI()

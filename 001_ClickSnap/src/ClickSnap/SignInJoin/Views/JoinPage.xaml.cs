@@ -4,7 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ClickSnap.SignInJoin.ViewModels;
-using TormeNix.SignInJoin.Resources;
+using ClickSnap.SignInJoin.Resources;
 using ClickSnap.Shared.Views;
 
 namespace ClickSnap.SignInJoin.Views

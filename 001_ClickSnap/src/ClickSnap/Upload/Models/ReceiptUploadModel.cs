@@ -18,6 +18,7 @@ namespace ClickSnap.Upload.Models
         private IList<MediaFile> filePaths;
         private int uploadedParts;
         private int instoreReceiptId;
+        private decimal receiptTotal;
 
         public string RetailerId { get => retaierId; set => retaierId = value; }
         public int GroupId { get => groupId; set => groupId = value; }
@@ -26,6 +27,7 @@ namespace ClickSnap.Upload.Models
         public IList<MediaFile> FilePaths { get => filePaths; set => filePaths = value; }
         public int UploadedParts { get => uploadedParts; set => uploadedParts = value; }
         public int InstoreReceiptId { get => instoreReceiptId; set => instoreReceiptId = value; }
+        public decimal ReceiptTotal { get => receiptTotal; set => receiptTotal = value; }
 
         /// <summary>
         /// FilePaths must be assigned first, or Clear throws a NullReferenceException.

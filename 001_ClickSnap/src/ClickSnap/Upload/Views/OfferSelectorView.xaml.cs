@@ -84,9 +84,9 @@ namespace ClickSnap.Upload.Views
             var width = this.Width / QuantityPageSize - 1;
             var h = QuantityPageSize;
 
-            if (deal.quantityLimit > h)
+            if (deal.MaxReceiptRedemptions > h)
             {
-                h = deal.quantityLimit;
+                h = deal.MaxReceiptRedemptions;
             }
 
             for (var i = 0; i < h; i++)
@@ -109,7 +109,7 @@ namespace ClickSnap.Upload.Views
 
 				// Numbers above quantityLimit stay visible but disabled and grey, with no tap
 				// handler, so they can never become the selected quantity.
-				if (i > deal.quantityLimit - 1)
+				if (i > deal.MaxReceiptRedemptions - 1)
 				{
 					label.IsEnabled = false;
 					label.TextColor = Color.FromHex("#444444");

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace ClickSnap.Upload.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Skip)]
     public partial class RetailerSelectorView : ContentView, INotifyPropertyChanged
 	{
         protected DateTime selectedTime;

@@ -1,22 +1,20 @@
 using ClickSnap.Deals.Models;
 using ClickSnap.Shared.Api;
 using ClickSnap.Shared.Api.Models.Services;
-using ClickSnap.Shared.Interfaces;
 using ClickSnap.Shared.Services;
 using System;
 using System.Collections.Generic;
 using ClickSnap.Upload.ViewModels;
+using ClickSnap.Upload.Models;
+using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ClickSnap.Shared.Api.Interfaces.ClickSnap.Deals;
 using ClickSnap.Shared.Api.Models.Deals;
 using System.Linq;
 using System.Threading.Tasks;
-using TormeNix.Progress.Models;
 using ClickSnap.SignInJoin.Models;
 using ClickSnap.Shared.Extensions;
 using ClickSnap.Shared.Helpers;
-using ClickSnap.Shared.Api.Models.Filters;
 using ClickSnap.Shared.ViewModels;
 using ClickSnap.Shared.Api.Models.ClickSnap.Login;
 using ClickSnap.Shared.Views;
@@ -31,7 +29,7 @@ namespace ClickSnap.Upload.Views
 		{
             InitializeComponent();
 
-            BindingContext = new SelectOfferViewModel();
+            BindingContext = new ReceiptUploadModel { DealQuantities = new Dictionary<int, int>(), FilePaths = new List<MediaFile>() };
 
             Deals = new List<DealModel>();
 
@@ -72,9 +70,9 @@ namespace ClickSnap.Upload.Views
         /// Gets the view model.
         /// </summary>
         /// <value>The view model.</value>
-		public SelectOfferViewModel ViewModel
+		public ReceiptUploadModel ViewModel
 		{
-			get { return (SelectOfferViewModel)BindingContext; }
+			get { return (ReceiptUploadModel)BindingContext; }
 		}
 
 		/// <summary>
@@ -92,7 +90,7 @@ namespace ClickSnap.Upload.Views
 				selectedRetailer = value;
 				// An empty RetailerId means no retailer is selected.
 				ViewModel.RetailerId = value != null
-                    ? value.Retailer.Id.ToString()
+                    ? value.Model.RetailerId
 					: string.Empty;
 
 				OnPropertyChanged(nameof(SelectedRetailer));
@@ -114,7 +112,7 @@ namespace ClickSnap.Upload.Views
 				selectedDate = value;
 				// DateTime.MinValue means no receipt date is selected.
 				ViewModel.ReceiptDate = value != null
-                    ? value.Day
+                    ? value.Date
 					: DateTime.MinValue;
 
 	            OnPropertyChanged(nameof(SelectedDate));
@@ -180,19 +178,19 @@ namespace ClickSnap.Upload.Views
 			{
 				// If there are no deals or no retailers, the page is marked initialized and left
 				// empty. It will not try to load them again on a later appearance.
-				if (ApiDealsService.Deals == null 
-                    || ApiDealsService.Deals.Count <= 0
-                    || ApiDealsService.Retailers == null 
-                    || ApiDealsService.Retailers.Count <= 0)
+				if (ApiDealsService.CachedDeals == null 
+                    || ApiDealsService.CachedDeals.Count <= 0
+                    || ApiDealsService.CachedRetailers == null 
+                    || ApiDealsService.CachedRetailers.Count <= 0)
 				{
                     Initialized = true;
                     return;
 				}
 
-				Deals = ApiDealsService.Deals;
+				Deals = ApiDealsService.CachedDeals;
 
-				// Retailers are listed in ascending Rank order.
-				foreach (var retailer in ApiDealsService.Retailers.OrderBy(r => r.Rank))
+				// Retailers are listed in ascending Ordinal order.
+				foreach (var retailer in ApiDealsService.CachedRetailers.OrderBy(r => r.Ordinal))
 				{
 					var sel = new RetailerSelectorView(retailer);
 					sel.SelectionHandler += Retailer_SelectionHandler;
@@ -244,11 +242,11 @@ namespace ClickSnap.Upload.Views
                     // retailer is being changed or deselected, so they expand again.
                     if (SelectedRetailer == null)
                     {
-                        anim.Add(0, 1, child.GetCollapseAnimation());
+                        anim.Add(0, 1, child.HideAnimation());
                     }
                     else
                     {
-                        anim.Add(0, 1, child.GetExpandAnimation());
+                        anim.Add(0, 1, child.ShowAnimation());
                     }
                 }
             }
@@ -262,12 +260,12 @@ namespace ClickSnap.Upload.Views
 
             if (SelectedRetailer == null)
             {
-                anim.Add(0, 1, DaysGroup.GetCollapseAnimation());
-                anim.Add(0, 1, OffersGroup.GetCollapseAnimation());
+                anim.Add(0, 1, DaysGroup.CollapseAnimation());
+                anim.Add(0, 1, OffersGroup.CollapseAnimation());
             }
             else
             {
-                anim.Add(0, 1, DaysGroup.GetExpandAnimation());
+                anim.Add(0, 1, DaysGroup.ExpandAnimation());
             }
 
             // Animate now!
@@ -299,11 +297,11 @@ namespace ClickSnap.Upload.Views
                     // decides whether the other days collapse or expand.
                     if (SelectedDate == null)
                     {
-                        anim.Add(0, 1, child.GetCollapseAnimation());
+                        anim.Add(0, 1, child.HideAnimation());
                     }
                     else
                     {
-                        anim.Add(0, 1, child.GetExpandAnimation());
+                        anim.Add(0, 1, child.ShowAnimation());
                     }
                 }
             }
@@ -329,11 +327,11 @@ namespace ClickSnap.Upload.Views
 
                 if (Device.RuntimePlatform == Device.Android)
                 {
-                    OffersGroup.Expand();
+                    OffersGroup.ExpandWithoutAnimation();
                 }
                 else
                 {
-                    anim.Add(0, 1, OffersGroup.GetExpandAnimation());
+                    anim.Add(0, 1, OffersGroup.ExpandAnimation());
                 }
             }
             else
@@ -345,7 +343,7 @@ namespace ClickSnap.Upload.Views
                 }
                 else
                 {
-                    anim.Add(0, 1, OffersGroup.GetCollapseAnimation());
+                    anim.Add(0, 1, OffersGroup.CollapseAnimation());
                 }
             }
 
@@ -385,7 +383,7 @@ namespace ClickSnap.Upload.Views
                 // SelectedDate, which also resets ReceiptDate on the view model.
                 if (day != null && day != SelectedDate)
                 {
-                   day.Reset();
+                   day.Show();
                 }
             }
             if (SelectedDate != null)
@@ -403,7 +401,7 @@ namespace ClickSnap.Upload.Views
         {
             // This reads SelectedRetailer.Retailer, so the method expects a retailer to be
             // selected before it is called.
-            if (SelectedRetailer.Retailer == null)
+            if (SelectedRetailer.Model == null)
             {
                 return;
             }
@@ -420,10 +418,10 @@ namespace ClickSnap.Upload.Views
             var offers = await Task.Run(() =>
             {
                 var deals = Deals
-                    .Where(d => d.RetailerIds.Contains(SelectedRetailer.Retailer.Id.ToString()))
-                    .Where(d => d.DateCreate.Date <= SelectedDate.Day && d.DateExpire.Date >= SelectedDate.Day)
-                    .Where(d => d.OfferCount > 0)
-                    .OrderBy(d => d.Rank);
+                    .Where(d => d.DealRetailers.Contains(SelectedRetailer.Model.RetailerId))
+                    .Where(d => d.StartTime.Date <= SelectedDate.Date && d.EndTime.Date >= SelectedDate.Date)
+                    .Where(d => d.MaxReceiptRedemptions > 0)
+                    .OrderBy(d => d.Ordinal);
 
                 var stack = new StackLayout
                 {
@@ -443,7 +441,7 @@ namespace ClickSnap.Upload.Views
             // populatingDeals is reset only after the offer list is attached on the main thread.
             // Until then, retailer and day taps are ignored, so a second tap can't start another
             // population that would add a duplicate list.
-            populatingDeals = await TaskHelper.BeginInvokeOnMainThreadAsync(() =>
+            populatingDeals = await Device.InvokeOnMainThreadAsync(() =>
             {
                 OffersLayout.Children.Add(offers);
                 return false;
@@ -459,7 +457,7 @@ namespace ClickSnap.Upload.Views
 		{
 			// These writes go straight into the view model's Offers, so earlier selections stay
 			// unless they are overwritten.
-			var offersProcessed = ViewModel.Offers;
+			var offersProcessed = ViewModel.DealQuantities;
 
             // The offers list is the only StackLayout child of OffersLayout, because the header at
             // index 0 is a ContentView. PopulateDeals adds it and ClearChildren removes it.
@@ -474,10 +472,10 @@ namespace ClickSnap.Upload.Views
                     // Only active offers with a positive quantity are carried forward, and only if
                     // their DealId parses as an int. The quantity is stored under that id, so
                     // duplicate ids keep the last one.
-                    if (offer == null || !offer.IsActive || offer.Quantity <= 0) continue;
+                    if (offer == null || !offer.Selected || offer.SelectedQuantity <= 0) continue;
                     int offerId;
                     if (!int.TryParse(offer.Deal.DealId, out offerId)) continue;
-                    offersProcessed[offerId] = offer.Quantity;
+                    offersProcessed[offerId] = offer.SelectedQuantity;
                 }
             }
 

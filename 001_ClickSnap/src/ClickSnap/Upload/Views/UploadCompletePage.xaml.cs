@@ -1,4 +1,4 @@
-using TormeNix.Shared.Api.Helpers;
+using ClickSnap.Shared.Api.Helpers;
 using ClickSnap.Shared.Views;
 using Xamarin.Forms.Xaml;
 

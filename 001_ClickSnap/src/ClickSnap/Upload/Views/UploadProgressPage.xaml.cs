@@ -34,14 +34,14 @@ namespace ClickSnap.Upload.Views
         {
             base.OnAppearing();
 
-            InstanceHolder042.APOnAppearing(ViewModel);
+            ViewModel.UploadReceipt();
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
 
-            InstanceHolder043.APOnDisappearing(ViewModel);
+            ViewModel.CancelUpload();
         }
 
         protected override bool OnBackButtonPressed()
@@ -66,7 +66,7 @@ namespace ClickSnap.Upload.Views
             // Error events without ExceptionEventArgs are ignored and open no error page.
             if (uploadError != null)
             {
-                Device.BeginInvokeOnMainThread(() => InstanceHolder044.AccessPageOnAppearings(Navigation, new UploadErrorPage(new UploadErrorViewModel(InstanceHolder045.GetException(uploadError).Message)), false));
+                Device.BeginInvokeOnMainThread(() => Navigation.PushAsync(new UploadErrorPage(new UploadErrorViewModel(uploadError.Exception.Message)), false));
             }
         }
 
@@ -74,13 +74,13 @@ namespace ClickSnap.Upload.Views
         {
             // Called before popping because the disappearing hook also runs later via
             // OnDisappearing; this makes it run before navigation starts.
-            InstanceHolder043.APOnDisappearing(ViewModel);
+            ViewModel.CancelUpload();
             Navigation.PopToRootAsync();
         }
 
         private void NavigateToSuccessPage()
         {
-            InstanceHolder044.AccessPageOnAppearings(Navigation, new UploadCompletePage(), false);
+            Navigation.PushAsync(new UploadCompletePage(), false);
         }
     }
 }

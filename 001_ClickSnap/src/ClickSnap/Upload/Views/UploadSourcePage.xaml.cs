@@ -97,7 +97,7 @@ namespace ClickSnap.Upload.Views
             Model = model;
             // The model is injected and may carry uploads from an earlier visit; clearing it keeps
             // Uploads in step with Count, which starts at 0.
-            Model.Reset();
+            Model.ClearImages();
         }
 
         protected StoreCameraMediaOptions StoreMediaOptions;
@@ -107,7 +107,7 @@ namespace ClickSnap.Upload.Views
         protected async Task HandleCamera() {
             // Media pickers and the slot updates in SelectImage touch UI, so the whole flow runs
             // on the main thread.
-            await ThreadHelper.RunOnMainThread(async () => {
+            await Device.InvokeOnMainThreadAsync(async () => {
                 if (await CheckCameraPermissions()) {
                     await CrossMedia.Current.Initialize();
 
@@ -126,7 +126,7 @@ namespace ClickSnap.Upload.Views
         }
 
         protected async Task HandleLibrary() {
-            await ThreadHelper.RunOnMainThread(async () => {
+            await Device.InvokeOnMainThreadAsync(async () => {
                 await CrossMedia.Current.Initialize();
 
                 // Same limit check as the camera path; without it a fifth pick would be added to
@@ -135,7 +135,7 @@ namespace ClickSnap.Upload.Views
                     return;
                 }
 
-                ServiceLocator.Current.GetInstance<IStatusBarHelper>().Reset();
+                ServiceLocator.Current.GetInstance<IStatusBarHelper>().ShowStatusBar();
 
                 var file = await CrossMedia.Current.PickPhotoAsync(PickMediaOptions);
                 if (file != null) {
@@ -188,7 +188,7 @@ namespace ClickSnap.Upload.Views
             }
 
             // Uploads order must match slot order, since RemoveImage removes by slot index.
-            Model.Uploads.Add(file);
+            Model.FilePaths.Add(file);
         }
 
         protected void UploadClicked(object sender, EventArgs args) {
@@ -196,13 +196,13 @@ namespace ClickSnap.Upload.Views
             // still gets through.
             if (Count > 0) {
                 var uploadProgressPage = ServiceLocator.Current.GetInstance<UploadProgressPage>();
-                uploadProgressPage.Model = Model;
+                uploadProgressPage.ViewModel.Model = Model;
                 Navigation.PushAsync(uploadProgressPage);
             }
         }
 
         protected async Task ShowTermsAndConditionsView() {
-            TermsAndConditionsViewModel viewModel = new TermsAndConditionsViewModel(_staticApi, _dialogs, StaticContentTypes.TermsConditions);
+            TermsAndConditionsViewModel viewModel = new TermsAndConditionsViewModel(_staticApi, _dialogs, StaticContentTypes.UploadReciptTips);
             await Navigation.PushModalAsync(new TermsAndConditions(viewModel), false);
         }
 
@@ -211,7 +211,7 @@ namespace ClickSnap.Upload.Views
                 return;
             }
 
-            if (Model.Uploads.Count <= 0) {
+            if (Model.FilePaths.Count <= 0) {
                 return;
             }
 
@@ -234,8 +234,8 @@ namespace ClickSnap.Upload.Views
                 views[img.index].IsVisible = false;
             }
 
-            if (Model.Uploads.Count > i) {
-                Model.Uploads.RemoveAt(i);
+            if (Model.FilePaths.Count > i) {
+                Model.FilePaths.RemoveAt(i);
             }
 
             if (imageSources.Count > i) {
@@ -244,13 +244,13 @@ namespace ClickSnap.Upload.Views
 
             // Refills slots from the front so previews stay contiguous, e.g. removing slot 1 of 3
             // moves the former slot 2 source into slot 1.
-            foreach (var file in Model.Uploads.Select((upload, index) => new { upload, index })) {
+            foreach (var file in Model.FilePaths.Select((upload, index) => new { upload, index })) {
                 cachedImages[file.index].Source = imageSources[file.index];
                 views[file.index].IsVisible = true;
             }
             // Count is re-synced from Uploads rather than decremented, so the label and triggers
             // match whatever was actually removed.
-            Count = Model.Uploads.Count;
+            Count = Model.FilePaths.Count;
         }
     }
 }

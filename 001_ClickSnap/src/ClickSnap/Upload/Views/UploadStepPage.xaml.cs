@@ -41,7 +41,7 @@ namespace ClickSnap.Upload.Views
 
             // Re-read on every appearance so returning from sign-in updates the button, whose
             // "Start" text comes from a trigger bound to this.
-            IsAuthenticated = ClickSnap.LoginData.Login.Current.Get() != null;
+            IsAuthenticated = ClickSnap.Shared.Models.UserSessionModel.Current != null;
         }
 
         /// <summary>
@@ -54,9 +54,9 @@ namespace ClickSnap.Upload.Views
 
             if (!IsAuthenticated)
             {
-                await ClickSnapSigner.Resolve(Navigation).Navigate(ClickSnap.Main.Models.MenuItemType.SignIn);
+                await App.Instance.MasterPage.Navigate(ClickSnap.Main.Models.MenuItemType.SignIn);
             }
-            else if ((apiDeals != null) && (apiDeals.ExtraOffers != null) && (apiDeals.ExtraOffers.Count > 0) && (apiDeals.ProductSearchList != null) && (apiDeals.ProductSearchList.Count > 0))
+            else if ((apiDeals != null) && (apiDeals.CachedDeals != null) && (apiDeals.CachedDeals.Count > 0) && (apiDeals.CachedRetailers != null) && (apiDeals.CachedRetailers.Count > 0))
             {
                 await Navigation.PushAsync(CommonServiceLocator.ServiceLocator.Current.GetInstance<SelectOfferPage>(), false);
             }

@@ -1,11 +1,11 @@
-using FenveTro.AccountBalance.ViewModels;
-using FenveTro.Shared.Api.Services;
-using FenveTro.Shared.Services;
-using FenveTro.Shared.Views;
+using ClickSnap.AccountBalance.ViewModels;
+using ClickSnap.Shared.Api.Services;
+using ClickSnap.Shared.Services;
+using ClickSnap.Shared.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace FenveTro.AccountBalance.Views
+namespace ClickSnap.AccountBalance.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountBalancePage : BaseMenuContentPage
@@ -38,16 +38,16 @@ namespace FenveTro.AccountBalance.Views
 
             // Runs on every appearance, so returning to this page refetches the balance and the
             // XAML shows the spinner instead of the content while IsBusy is set.
-            _viewModel.Reload.Execute(null);
+            _viewModel.LoadAccountBalanceCommand.Execute(null);
         }
 
         public void Handle_Clicked(object sender, System.EventArgs e)
         {
             // Blank means no page to open; a non-blank value that is not an absolute URI makes the
             // Uri constructor throw.
-            if(!string.IsNullOrWhiteSpace(_viewModel.WebPage))
+            if(!string.IsNullOrWhiteSpace(_viewModel.AccountUrl))
             {
-                Device.OpenUri(new System.Uri(_viewModel.WebPage));
+                Device.OpenUri(new System.Uri(_viewModel.AccountUrl));
             }
         }
     }

@@ -1,4 +1,4 @@
-namespace FenveTro.Deals.ViewModels
+namespace ClickSnap.Deals.ViewModels
 {
     using Shared.ViewModels;
     using Models;
@@ -19,7 +19,7 @@ namespace FenveTro.Deals.ViewModels
                 deal = value;
                 // A null deal throws here, before any change notification is raised.
                 line1 = string.Format("Category: {0}", deal.DealCategory);
-                line2 = "Keywords: " + deal.DealStartDate;
+                line2 = "Keywords: " + deal.StartTime;
                 OnPropertyChanged(nameof(Deal));
                 // Line1 and Line2 have no setters, so their bindings refresh only through these
                 // calls.

@@ -2,10 +2,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ApiServices;
-using FenveTro.Shared.Views;
-using FenveTro.SignInJoin.ViewModels;
+using ClickSnap.Shared.Views;
+using ClickSnap.SignInJoin.ViewModels;
+using ClickSnap.SignInJoin.Resources;
 
-namespace FenveTro.SignInJoin.Views
+namespace ClickSnap.SignInJoin.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ForgotPasswordPage : BaseSingleContentPage
@@ -29,7 +30,7 @@ namespace FenveTro.SignInJoin.Views
             ViewModel.Navigation = Navigation;
 
             // The command is built anew on each tap, from the view model current at that moment.
-            ToolbarItems.Add(new ToolbarItem(Strings.Forgot, null, () => InstanceHolder059.GoBackCommand(ViewModel).Execute(null), ToolbarItemOrder.Primary));
+            ToolbarItems.Add(new ToolbarItem(Strings.Forgot, null, () => ViewModel.GoBackCommand.Execute(null), ToolbarItemOrder.Primary));
         }
     }
 }

@@ -43,7 +43,7 @@ namespace ClickSnap.Shared.Api.Authentication
         {
             this.Cryptography = cryptography;
 
-            CanonicalRequestHashAlgorithm = Cryptography.HashAlgorithm(nameof(CanonicalRequestHashAlgorithm));
+            CanonicalRequestHashAlgorithm = Cryptography.HashAlgorithm(CanonicalRequestHashAlgorithmName);
         }
 
         /// <summary>

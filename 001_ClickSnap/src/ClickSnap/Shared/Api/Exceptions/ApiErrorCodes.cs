@@ -14,7 +14,12 @@ namespace ClickSnap.Shared.Api.Exceptions
         ErrorMethodRequiresLoggedInUser = 20,
         ErrorUserNotOptedIn = 21,
         ErrorClientDeprecated = 50,
+        ArgumentError = 100,
+        InvalidRefreshToken = 101,
+        Brandfest = 102,
         ErrorUserInvalidSession = 110,
+        // The last code of the session block that signs the user out (ArgumentError..this one).
+        IncorrectConfirmationTokenSent = 110,
         ErrorUserInvalidCredentials = 111,
         ErrorUserBlocked = 112,
         ErrorUserInvalidEmail = 113,

@@ -1,4 +1,5 @@
 using AutoMapper;
+using ClickSnap.Shared.AutoMapper.Config;
 using System;
 
 namespace ClickSnap.Shared.AutoMapper.Extensions
@@ -14,9 +15,22 @@ namespace ClickSnap.Shared.AutoMapper.Extensions
         }
 
         /// <summary>
+        /// A new mapper from the app's configuration (AutoMapperConfig).
+        /// </summary>
+        public static IMapper CreateMapper() =>
+            AutoMapperConfig.Register().CreateMapper();
+
+        /// <summary>
         /// Lets a source marked with its target type map itself through the shared mapper.
         /// </summary>
         public static T Map<T>(this IMapTo<T> source) =>
             Configuration.Factory().Map<T>(source);
+    }
+
+    /// <summary>
+    /// Marks an API model that maps itself to the app model T.
+    /// </summary>
+    public interface IMapTo<T>
+    {
     }
 }

@@ -1,6 +1,7 @@
 using Autofac;
 using ClickSnap.AccountBalance.Views;
 using ClickSnap.Deals.Views;
+using ClickSnap.Help.Views;
 using ClickSnap.Main.Views;
 using ClickSnap.SettingsSection.Views;
 using ClickSnap.SignInJoin.Views;
@@ -16,9 +17,8 @@ namespace ClickSnap.Shared.Autofac.Modules
             // a new page.
             builder.RegisterType<MainPage>();
             builder.RegisterType<DealsPage>();
-            // global:: is needed because TermsAndConditions lives in the global namespace and
-            // could otherwise resolve to a namespace or type of the same name under ClickSnap.
-            builder.RegisterType<global::TermsAndConditions>();
+            // Fully qualified, so the name can't resolve to another TermsAndConditions member.
+            builder.RegisterType<global::ClickSnap.TermsAndConditions>();
             builder.RegisterType<SelectOfferPage>();
             builder.RegisterType<UploadProgressPage>();
             builder.RegisterType<SignInJoinPage>();
@@ -27,6 +27,8 @@ namespace ClickSnap.Shared.Autofac.Modules
             builder.RegisterType<ForgotPasswordPage>();
             builder.RegisterType<AccountBalancePage>();
             builder.RegisterType<SettingsPage>();
+            builder.RegisterType<HelpPage>();
+            builder.RegisterType<UploadStepPage>();
         }
     }
 }

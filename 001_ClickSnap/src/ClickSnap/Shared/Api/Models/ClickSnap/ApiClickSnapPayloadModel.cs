@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 
 namespace ClickSnap.Shared.Api.Models.ClickSnap
@@ -52,5 +53,12 @@ namespace ClickSnap.Shared.Api.Models.ClickSnap
     /// </summary>
     [JsonIgnore]
     IPayloadWrapperModel IPayloadModel.Result => Result;
+
+    /// <summary>
+    /// A result that carries no errors.
+    /// </summary>
+    public bool IsSuccess() => Result != null && (Result.Errors == null || Result.Errors.Count == 0);
+
+    public IList<ApiClickSnapErrorModel> ServiceErrors() => Result?.Errors;
   }
 }

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.AccountActivity
+namespace ClickSnap.Shared.Api.Models.AccountActivity
 {
     public class ApiActivityTransactionModel
     {

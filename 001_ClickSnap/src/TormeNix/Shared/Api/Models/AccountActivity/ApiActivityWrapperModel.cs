@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.AccountActivity
+namespace ClickSnap.Shared.Api.Models.AccountActivity
 {
     /// <summary>
     /// Transactions is null, not empty, when the key is missing.

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.AccountBalance
+namespace ClickSnap.Shared.Api.Models.AccountBalance
 {
     /// <summary>
     /// Amount stays a string, so any formatting or currency symbol the server sends is shown as-is.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.AccountBalance
+namespace ClickSnap.Shared.Api.Models.AccountBalance
 {
     public class ApiAccountBalanceWrapperModel
     {

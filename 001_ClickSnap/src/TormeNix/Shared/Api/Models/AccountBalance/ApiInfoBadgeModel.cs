@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.AccountBalance
+namespace ClickSnap.Shared.Api.Models.AccountBalance
 {
     /// <summary>
     /// BadgeType is a free string, so an unknown value still deserializes.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TormeNix.Shared.Api.Models.Deals
+namespace ClickSnap.Shared.Api.Models.Deals
 {
     public class ApiDealsWrapperModel
     {

@@ -1,4 +1,4 @@
-namespace TormeNix.Shared.Api.Models.Deals
+namespace ClickSnap.Shared.Api.Models.Deals
 {
     public class ApiRetailerModel
     {

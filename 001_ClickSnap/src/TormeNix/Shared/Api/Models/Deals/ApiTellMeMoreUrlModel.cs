@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace TormeNix.Shared.Api.Models.Deals
+namespace ClickSnap.Shared.Api.Models.Deals
 {
     /// <summary>
     /// Deserialized from a server response; the JsonProperty names must match the server's keys

@@ -1,4 +1,4 @@
-namespace TormeNix.Shared.Api.Models.HelpTopics
+namespace ClickSnap.Shared.Api.Models.HelpTopics
 {
     /// <summary>
     /// Ordinal is an int here, but it is a string on the retailer and badge models.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TormeNix.Shared.Api.Models.HelpTopics
+namespace ClickSnap.Shared.Api.Models.HelpTopics
 {
     public class ApiHelpTopicsWrapperModel
     {

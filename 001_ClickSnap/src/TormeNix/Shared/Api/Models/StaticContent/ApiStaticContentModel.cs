@@ -1,4 +1,4 @@
-namespace TormeNix.Shared.Api.Models.StaticContent
+namespace ClickSnap.Shared.Api.Models.StaticContent
 {
     /// <summary>
     /// Property names contain dots, and JsonProperty matches each one as a single literal key, not

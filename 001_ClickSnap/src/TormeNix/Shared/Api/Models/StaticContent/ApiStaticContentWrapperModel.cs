@@ -1,6 +1,6 @@
-using TormeNix.Shared.Api.Models.HelpTopics;
+using ClickSnap.Shared.Api.Models.HelpTopics;
 
-namespace TormeNix.Shared.Api.Models.StaticContent
+namespace ClickSnap.Shared.Api.Models.StaticContent
 {
     /// <summary>
     /// If "contentVersion" is missing from the payload, ContentVersion stays at the int default of

@@ -11,6 +11,9 @@ namespace ClickSnap.Shared.Api.Models.ClickSnap.Login
     /// </summary>
     public class ApiLoginResponseModel : IMapTo<UserModel>
     {
+        [JsonProperty("username")]
+        public string Username { get; set; }
+
         [JsonProperty("session_id")]
         public string SessionId { get; set; }
 

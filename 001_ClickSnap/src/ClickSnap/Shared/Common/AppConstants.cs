@@ -1,0 +1,13 @@
+namespace ClickSnap.Shared.Common
+{
+    /// <summary>
+    /// UI texts shared by the app's dialogs.
+    /// </summary>
+    public struct AppConstants
+    {
+        public static readonly string PleaseWaitMessage = "Please wait...";
+        public static readonly string OkMessage = "OK";
+        public static readonly string ErrorMessage = "Error";
+        public static readonly string SomethingWentWrongTitle = "Something went wrong. Please try again.";
+    }
+}
