@@ -12,6 +12,9 @@ namespace ClickSnap.Shared.AutoMapper.Config
                 // empty objects or collections.
                 cfg.AllowNullDestinationValues = true;
                 cfg.ClearPrefixes();
+                // Generic methods are not matched to members: the models need none, and newer
+                // runtimes refuse to close some of System.Linq's constrained ones over a model.
+                cfg.ShouldMapMethod = method => !method.IsGenericMethodDefinition;
                 cfg.AddProfile<ApiModelsProfile>();
 			});
     }
