@@ -6,7 +6,6 @@ using ClickSnap.Shared.Api;
 using ClickSnap.Shared.Api.Authentication;
 using ClickSnap.Shared.Autofac;
 using ClickSnap.Shared.Helpers;
-using ClickSnap.Shared.Logs;
 using ClickSnap.Shared.Providers;
 using ClickSnap.Shared.Services;
 
