@@ -10,19 +10,6 @@ using System.Text.RegularExpressions;
 
 namespace ClickSnap.Stubs.Api
 {
-    internal sealed class SeedUser
-    {
-        public long UserId;
-        public string Email;
-        public string Password;
-        public decimal TotalCashback;
-        public string AccountUrl;
-        public bool NeedsTermsConsent;
-        public bool NeedsGdprConsent;
-        public bool MarketingPrompt;
-        public int MarketingConsent = -1;
-    }
-
     internal sealed class NewUserDefaults
     {
         public bool NeedsTermsConsent;
@@ -34,7 +21,7 @@ namespace ClickSnap.Stubs.Api
     internal sealed class Seed
     {
         public Dictionary<string, string> ClientSecrets = new Dictionary<string, string>(StringComparer.Ordinal);
-        public List<SeedUser> Users = new List<SeedUser>();
+        public List<User> Users = new List<User>();
         public NewUserDefaults NewUser = new NewUserDefaults();
         public JsonArray Retailers;
         public JsonArray Deals;
@@ -68,7 +55,7 @@ namespace ClickSnap.Stubs.Api
             }
             foreach (JsonNode u in Array(users, "users", "users.json"))
             {
-                seed.Users.Add(new SeedUser
+                seed.Users.Add(new User
                 {
                     UserId = (long)u["user_id"],
                     Email = Str(u, "email", "users.json"),

@@ -88,20 +88,9 @@ namespace ClickSnap.Stubs.Api
                 };
             }
 
-            foreach (var s in seed.Users)
+            foreach (var user in seed.Users)
             {
-                UsersByEmail[s.Email] = new User
-                {
-                    UserId = s.UserId,
-                    Email = s.Email,
-                    Password = s.Password,
-                    TotalCashback = s.TotalCashback,
-                    AccountUrl = s.AccountUrl,
-                    NeedsTermsConsent = s.NeedsTermsConsent,
-                    NeedsGdprConsent = s.NeedsGdprConsent,
-                    MarketingPrompt = s.MarketingPrompt,
-                    MarketingConsent = s.MarketingConsent,
-                };
+                UsersByEmail[user.Email] = user;
             }
             nextUserId = seed.Users.Count == 0 ? 1001 : seed.Users.Max(u => u.UserId) + 1;
         }
