@@ -3,82 +3,111 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ClickSnap.Upload.Events;
+using ClickSnap.Shared.Api.Models.Services;
+using ClickSnap.Shared.Services;
 using ClickSnap.Upload.Models;
+using ClickSnap.Upload.Views;
+using Plugin.Media;
 using Plugin.Media.Abstractions;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ClickSnap.Tests
 {
+    /// <summary>
+    /// The upload from UploadSourcePage on (the retailer selector before it is built from hidden
+    /// values): photos picked, Upload tapped, the progress page running the upload in the
+    /// background service, then the complete or error page.
+    /// </summary>
     public class UploadTests : AppTest
     {
         public UploadTests(AppFixture app) : base(app)
         {
         }
 
-        /// <summary>
-        /// Uploads a receipt of two photos (1000 and 2000 bytes) as the progress page does, and
-        /// gives the event the view model raised.
-        /// </summary>
-        private static EventArgs Upload(ReceiptUploadModel receipt, out UploadProgressViewModel model)
-        {
-            var photos = new[] { 1000, 2000 }.Select(size =>
-            {
-                var path = Path.GetTempFileName();
-                File.WriteAllBytes(path, new byte[size]);
-                return path;
-            }).ToList();
-            try
-            {
-                receipt.FilePaths = photos.Select(p => new MediaFile(p)).ToList();
-                var viewModel = model = Ui(() => Get<UploadProgressViewModel>());
-                var done = new TaskCompletionSource<EventArgs>();
-                viewModel.UploadSuccess += (s, e) => done.TrySetResult(e);
-                viewModel.UploadError += (s, e) => done.TrySetResult(e);
-                viewModel.Model = receipt;
+        private static Page Top => Main.Detail.Navigation.NavigationStack.Last();
 
-                Ui(() => viewModel.UploadReceipt());
-
-                Assert.True(done.Task.Wait(TimeSpan.FromSeconds(20)), "no upload event");
-                return done.Task.Result;
-            }
-            finally
-            {
-                photos.ForEach(File.Delete);
-            }
-        }
-
+        /// <summary>The model as SelectOfferPage hands it on: retailer, day and offers.</summary>
         private static ReceiptUploadModel Receipt() => new ReceiptUploadModel
         {
             RetailerId = "2",
             ReceiptDate = DateTime.Today.AddDays(-1),
-            ReceiptTotal = 2.50m,
-            DealQuantities = new Dictionary<int, int> { { 201, 1 }, { 204, 1 } },
+            DealQuantities = new Dictionary<int, int> { { 201, 1 }, { 204, 2 } },
+            FilePaths = new List<MediaFile>(),
         };
 
+        /// <summary>
+        /// Picks photos of the given sizes from the library on the upload page, taps Upload and
+        /// gives the page on top once the upload has ended. The photos stay in the run's folder.
+        /// </summary>
+        private Page UploadFromSourcePage(ReceiptUploadModel receipt, params int[] photoSizes)
+        {
+            var photos = photoSizes.Select(size =>
+            {
+                var path = Path.Combine(Path.GetDirectoryName(App.DataDir), Guid.NewGuid() + ".jpg");
+                File.WriteAllBytes(path, new byte[size]);
+                return path;
+            }).ToList();
+            var picks = new Queue<string>(photos);
+            CrossMedia.Current.FileRequested = what => Task.FromResult(picks.Dequeue());
+            try
+            {
+                var page = Ui(() => new UploadSourcePage(Get<IApiStaticContentService>(), Get<IDialogService>(), receipt));
+                UiAwait(() => Main.Detail.Navigation.PushAsync(page));
+                for (var i = 1; i <= photos.Count; i++)
+                {
+                    Ui(() => page.LibraryCommand.Execute(null));
+                    Assert.True(WaitFor(() => page.Count == i));
+                }
+
+                Ui(() => ((IButtonController)page.FindByName<Button>("uploadButton")).SendClicked());
+
+                Assert.True(WaitFor(() => Top is UploadCompletePage || Top is UploadErrorPage, 20), "the upload did not end");
+                return Ui(() => Top);
+            }
+            finally
+            {
+                CrossMedia.Current.FileRequested = null;
+            }
+        }
+
+        private static IEnumerable<Element> Elements(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
+
         [Fact]
-        public void UploadRunsInTheBackgroundServiceAndTheServerHoldsTheReceipt()
+        public void TwoPhotosUploadAndTheServerHoldsBothPartsAndTheReceipt()
         {
             SignIn();
             var receipt = Receipt();
             var start = App.Log.Lines.Count;
 
-            var result = Upload(receipt, out var model);
+            var top = UploadFromSourcePage(receipt, 1000, 2000);
 
-            Assert.False(result is ExceptionEventArgs, (result as ExceptionEventArgs)?.Exception.ToString());
+            Assert.IsType<UploadCompletePage>(top);
             Assert.True(receipt.InstoreReceiptId > 0);
             var line = LogSince(start).Single(l => l.StartsWith("receipt " + receipt.InstoreReceiptId + " "));
             Assert.Contains("group " + receipt.GroupId + ", 2 part(s), 3000 bytes, retailer 2", line);
-            Assert.True(WaitFor(() => model.Progress == 100));
+            Assert.Contains(receipt.ReceiptDate.ToString("yyyy-MM-dd"), line);
+            var progress = Ui(() => Main.Detail.Navigation.NavigationStack.OfType<UploadProgressPage>().Single().ViewModel);
+            Assert.Equal(100, progress.Progress);
         }
 
         [Fact]
-        public void UploadSignedOutReportsTheServersRefusal()
+        public void ARefusedUploadShowsTheServersTextAndTryAgainUploadsAgain()
         {
-            var result = Upload(Receipt(), out _);
+            var receipt = Receipt();
 
-            var error = Assert.IsType<ExceptionEventArgs>(result);
-            Assert.Equal("This method needs a signed-in user", error.Exception.Message);
+            var top = UploadFromSourcePage(receipt, 1500);
+
+            var error = Assert.IsType<UploadErrorPage>(top);
+            Assert.Equal("This method needs a signed-in user", error.ViewModel.ErrorText);
+
+            SignIn();
+            var tryAgain = Ui(() => Elements(error).OfType<Button>().Single(b => b.Text == "Try Again"));
+            Ui(() => ((IButtonController)tryAgain).SendClicked());
+
+            Assert.True(WaitFor(() => Top is UploadCompletePage, 20), "Try again did not upload");
+            Assert.True(receipt.InstoreReceiptId > 0);
         }
     }
 }
