@@ -1,3 +1,4 @@
+using ClickSnap.Shared.Api.Exceptions;
 using ClickSnap.Shared.Api.Models;
 using ClickSnap.Shared.Api.Services;
 using ClickSnap.Shared.Services;
@@ -135,12 +136,12 @@ namespace ClickSnap.SignInJoin.ViewModels
         #region Private Methods
 
         /// <summary>
-        /// Shows one generic error alert for any exception raised by SignInCommand, and the
-        /// exception is not inspected.
+        /// Shows the server's message for an error the API answered with (a wrong password, for
+        /// example), and one generic message for any other exception raised by SignInCommand.
         /// </summary>
         private void ExecuteError(Exception obj)
         {
-            DialogService.ShowAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle,
+            DialogService.ShowAlert(AppConstants.ErrorMessage, (obj as ApiException)?.Message ?? AppConstants.SomethingWentWrongTitle,
                 AppConstants.OkMessage);
         }
 
