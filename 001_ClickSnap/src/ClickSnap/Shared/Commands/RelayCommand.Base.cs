@@ -7,8 +7,9 @@ using ClickSnap.Shared.Common;
 namespace ClickSnap.Shared.Commands
 {
     /// <summary>
-    /// An asynchronous command: runs its action with a cancellation token, reports its state
-    /// through Executing and any exception through Error instead of throwing to the caller.
+    /// An asynchronous command: runs its action (with a token that is never cancelled), reports
+    /// its state through Executing and any exception through Error instead of throwing to the
+    /// caller.
     /// </summary>
     /// <typeparam name="TSender">The command parameter the can-execute check reads.</typeparam>
     /// <typeparam name="TEventArgs">The result of the action.</typeparam>
@@ -62,7 +63,6 @@ namespace ClickSnap.Shared.Commands
             }
             return result;
         }
-
     }
 
     public partial class RelayCommand
