@@ -107,43 +107,10 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>No named system colours: the app names none.</summary>
         public Color GetNamedColor(string name)
         {
-            switch (name)
-            {
-                case "black":
-                case "background_dark":
-                    return Color.Black;
-                case "white":
-                case "background_light":
-                    return Color.White;
-                case "transparent":
-                    return Color.Transparent;
-                case "darker_gray":
-                    return Color.FromHex("#aaaaaa");
-                case "holo_blue_bright":
-                    return Color.FromHex("#00ddff");
-                case "holo_blue_dark":
-                    return Color.FromHex("#0099cc");
-                case "holo_blue_light":
-                    return Color.FromHex("#33b5e5");
-                case "holo_green_dark":
-                    return Color.FromHex("#669900");
-                case "holo_green_light":
-                    return Color.FromHex("#99cc00");
-                case "holo_orange_dark":
-                    return Color.FromHex("#ff8800");
-                case "holo_orange_light":
-                    return Color.FromHex("#ffbb33");
-                case "holo_purple":
-                    return Color.FromHex("#aa66cc");
-                case "holo_red_dark":
-                    return Color.FromHex("#cc0000");
-                case "holo_red_light":
-                    return Color.FromHex("#ff4444");
-                default:
-                    return Color.Default;
-            }
+            return Color.Default;
         }
 
         public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
