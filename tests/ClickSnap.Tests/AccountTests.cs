@@ -66,7 +66,7 @@ namespace ClickSnap.Tests
 
             model.SignInModel = new SignInJoinModel { Username = AppFixture.DemoEmail, Password = "wrong-password-of-20-chars" };
             UiAwait(() => model.SignInCommand.ExecuteAsync(null));
-            Assert.True(WaitForAlert(AppConstants.ErrorMessage, "Email or password is incorrect"));
+            Assert.True(WaitForAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle));
 
             model.SignInModel = new SignInJoinModel { Username = "", Password = AppFixture.DemoPassword };
             UiAwait(() => model.SignInCommand.ExecuteAsync(null));

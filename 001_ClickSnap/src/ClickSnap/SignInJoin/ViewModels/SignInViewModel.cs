@@ -1,4 +1,3 @@
-using ClickSnap.Shared.Api.Exceptions;
 using ClickSnap.Shared.Api.Models;
 using ClickSnap.Shared.Api.Services;
 using ClickSnap.Shared.Services;
@@ -113,7 +112,7 @@ namespace ClickSnap.SignInJoin.ViewModels
                 if (user.ZalmevoTermsConditionsAndPrivacyRequired == true || user.ClicksnapGdprConsentRequired == true || user.MarketingConsentPrompt == true)
                 {
                     // The consents branch returns here, so the balance load and the welcome alert
-                    // only run for members with no declined consent.
+                    // only run for members with no required or prompted consent.
                     Device.BeginInvokeOnMainThread(nextCallback);
                     return;
                 }
@@ -136,12 +135,12 @@ namespace ClickSnap.SignInJoin.ViewModels
         #region Private Methods
 
         /// <summary>
-        /// Shows the server's message for an error the API answered with (a wrong password, for
-        /// example), and one generic message for any other exception raised by SignInCommand.
+        /// Shows one generic error alert for any exception raised by SignInCommand, and the
+        /// exception is not inspected.
         /// </summary>
         private void ExecuteError(Exception obj)
         {
-            DialogService.ShowAlert(AppConstants.ErrorMessage, (obj as ApiException)?.Message ?? AppConstants.SomethingWentWrongTitle,
+            DialogService.ShowAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle,
                 AppConstants.OkMessage);
         }
 
