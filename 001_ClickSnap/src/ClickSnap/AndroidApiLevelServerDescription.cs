@@ -1,8 +1,7 @@
 namespace ClickSnap
 {
     /// <summary>
-    /// Called when the app resumes. Neither its name nor its caller says what work it did, so it
-    /// does none.
+    /// Called by App.OnResume when the app comes back to the foreground; it does no work.
     /// </summary>
     public static class AndroidApiLevelServerDescription
     {

@@ -46,7 +46,7 @@ namespace ClickSnap.Deals.Views
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 46
             };
-            // Only retailers whose RetailerType appears in the deal card's AllowedRetailers are
+            // Only retailers whose RetailerId appears in the deal's DealRetailers are
             // shown.
             foreach (var retailer in AllRetailers.Where(ez => filter.Contains(ez.RetailerId)))
             {

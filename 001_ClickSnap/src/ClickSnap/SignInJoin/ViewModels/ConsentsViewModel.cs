@@ -48,7 +48,7 @@ namespace ClickSnap.SignInJoin.ViewModels
             this.ApiConsentsService = consents;
             this.ConsentsPromptsModel = prompts;
             this.ConsentsModel = new ConsentsModel();
-            // A failed opt-in ends the session, as HandleException says.
+            // A failed opt-in shows the session-expired alert and ends the session.
             this.ContinueCommand.Error += this.HandleException;
         }
 
@@ -83,8 +83,8 @@ namespace ClickSnap.SignInJoin.ViewModels
 
             if (!this.IsModelValid) { return; }
 
-            // The loading indicator is shown before the request starts and is not hidden in this
-            // method.
+            // The loading indicator is shown before the request starts; ShowMyAccount hides it once
+            // the consents are sent.
             this.DialogService.ShowLoading(LanguageService.Current.RegisteringUser);
             await this.ApiConsentsService?.OptInUser(this.ConsentsModel);
             this.ShowMyAccount(this);

@@ -107,7 +107,7 @@ namespace ClickSnap.Upload.Views
                 label.FontSize = 16;
                 label.FontAttributes = global::Xamarin.Forms.FontAttributes.Bold;
 
-				// Numbers above quantityLimit stay visible but disabled and grey, with no tap
+				// Numbers above MaxReceiptRedemptions stay visible but disabled and grey, with no tap
 				// handler, so they can never become the selected quantity.
 				if (i > deal.MaxReceiptRedemptions - 1)
 				{

@@ -67,9 +67,9 @@ namespace ClickSnap.Upload.Views
 		}
 
         /// <summary>
-        /// Gets the view model.
+        /// Gets the receipt upload model.
         /// </summary>
-        /// <value>The view model.</value>
+        /// <value>The receipt upload model.</value>
 		public ReceiptUploadModel ViewModel
 		{
 			get { return (ReceiptUploadModel)BindingContext; }
@@ -399,7 +399,7 @@ namespace ClickSnap.Upload.Views
         /// <returns>The deals.</returns>
         protected async Task PopulateDeals()
         {
-            // This reads SelectedRetailer.Retailer, so the method expects a retailer to be
+            // This reads SelectedRetailer.Model, so the method expects a retailer to be
             // selected before it is called.
             if (SelectedRetailer.Model == null)
             {
@@ -455,7 +455,7 @@ namespace ClickSnap.Upload.Views
 
         protected void HandleNextButtonAction()
 		{
-			// These writes go straight into the view model's Offers, so earlier selections stay
+			// These writes go straight into the model's DealQuantities, so earlier selections stay
 			// unless they are overwritten.
 			var offersProcessed = ViewModel.DealQuantities;
 

@@ -96,7 +96,7 @@ namespace ClickSnap.Upload.Views
             _staticApi = staticApi;
             Model = model;
             // The model is injected and may carry uploads from an earlier visit; clearing it keeps
-            // Uploads in step with Count, which starts at 0.
+            // FilePaths in step with Count, which starts at 0.
             Model.ClearImages();
         }
 
@@ -130,7 +130,7 @@ namespace ClickSnap.Upload.Views
                 await CrossMedia.Current.Initialize();
 
                 // Same limit check as the camera path; without it a fifth pick would be added to
-                // Uploads with no slot to show it.
+                // FilePaths with no slot to show it.
                 if (!CrossMedia.Current.IsPickPhotoSupported || Count >= MAX_UPLOAD_COUNT) {
                     return;
                 }
@@ -187,7 +187,7 @@ namespace ClickSnap.Upload.Views
                     break;
             }
 
-            // Uploads order must match slot order, since RemoveImage removes by slot index.
+            // FilePaths order must match slot order, since RemoveImage removes by slot index.
             Model.FilePaths.Add(file);
         }
 
@@ -248,7 +248,7 @@ namespace ClickSnap.Upload.Views
                 cachedImages[file.index].Source = imageSources[file.index];
                 views[file.index].IsVisible = true;
             }
-            // Count is re-synced from Uploads rather than decremented, so the label and triggers
+            // Count is re-synced from FilePaths rather than decremented, so the label and triggers
             // match whatever was actually removed.
             Count = Model.FilePaths.Count;
         }
