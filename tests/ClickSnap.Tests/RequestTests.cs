@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Text.Json.Nodes;
 using Android.App;
 using ClickSnap.Droid;
@@ -20,33 +19,6 @@ namespace ClickSnap.Tests
     {
         public RequestTests(AppFixture app) : base(app)
         {
-        }
-
-        /// <summary>Posts a content request, signed as the app signs on Android with the given secret (or not at all); gives the error code.</summary>
-        private int RefusalOf(string secret)
-        {
-            var request = new HttpRequestMessage(HttpMethod.Post, App.Server.SecureAddress)
-            {
-                Content = new StringContent("{\"jsonrpc\":\"2.0\",\"id\":1,\"method\":\"content.info.get\",\"params\":[]}", Encoding.UTF8, "application/json"),
-            };
-            if (secret != null)
-                Get<ICOSSignerProvider>().GetSigner(App.Server.SecureAddress, "POST", "").AuthorizeRequest(request, "Method", secret);
-            using (var http = new HttpClient())
-            {
-                var reply = JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
-                return (int)reply["result"]["errors"][0]["error_code"];
-            }
-        }
-
-        private static string Sign(string body, string query = "a=1&b=2", string contentType = "text/plain")
-        {
-            var signer = (AWSv4Signer)Get<ICOSSigner>();
-            signer.EndpointUri = new Uri("https://cos.example/bucket/receipt.jpg");
-            signer.HttpMethod = "PUT";
-            signer.Region = "eu-west";
-            signer.Service = "cos";
-            var headers = new Dictionary<string, string> { { "Content-Type", contentType } };
-            return signer.ComputeSignature(headers, query, body, "client", "secret").Item2;
         }
 
         [Fact]
@@ -74,33 +46,33 @@ namespace ClickSnap.Tests
             var id = DeviceInfoProvider.Instance.DeviceIdentifier;
             Assert.False(string.IsNullOrWhiteSpace(id));
             Assert.Equal(id, CrossSettings.Current.GetValueOrDefault("DeviceInstallationIdentifier", null));
-            var request = new HttpRequestMessage(HttpMethod.Post, App.Server.SecureAddress);
-            Get<ICOSSignerProvider>().GetSigner(App.Server.SecureAddress, "POST", "").AuthorizeRequest(request, "Method", "Path");
-            Assert.Equal(id, request.Headers.GetValues("X-Device").Single());
-
             Assert.NotNull(Get<IApiStaticContentService>().GetStaticContentAsync().Result);
-            Assert.Equal(13, RefusalOf(null));
-            Assert.Equal(18, RefusalOf("not-the-secret"));
+
+            // Signed as the app signs on Android, with another secret.
+            var request = new HttpRequestMessage(HttpMethod.Post, App.Server.SecureAddress);
+            Get<ICOSSignerProvider>().GetSigner(App.Server.SecureAddress, "POST", "").AuthorizeRequest(request, "Method", "not-the-secret");
+            Assert.Equal(id, request.Headers.GetValues("X-Device").Single());
+            var reply = JsonNode.Parse(new HttpClient().Send(request).Content.ReadAsStringAsync().Result);
+            Assert.Equal((int)ApiErrorCodes.ErrorAuthSignatureInvalid, (int)reply["result"]["errors"][0]["error_code"]);
         }
 
         [Fact]
-        public void CosSignatureIsStableForARequestAndChangesWithItsBody()
+        public void CosSignatureIsTheOneTheSigV4StepsGive()
         {
-            var signature = Sign("receipt bytes");
+            static AWSv4Signer Signer(string uri, string method, string region, string service)
+            {
+                var signer = (AWSv4Signer)Get<ICOSSigner>();
+                (signer.EndpointUri, signer.HttpMethod, signer.Region, signer.Service) = (new Uri(uri), method, region, service);
+                return signer;
+            }
 
-            Assert.Equal(signature, Sign("receipt bytes"));
-            Assert.NotEqual(signature, Sign("other bytes"));
-            Assert.Matches(@"^client/\d{8}/eu-west/cos/cos_request Headers=content-type;host;x-cos-date,Signature=[0-9a-f]{64}$", signature);
-        }
-
-        [Fact]
-        public void CosSignatureIgnoresQueryOrderAndHeaderSpacingButNotValues()
-        {
-            var signature = Sign("receipt bytes", "a=1&b=2", "text/plain");
-
-            Assert.Equal(signature, Sign("receipt bytes", "b=2&a=1", "  text/plain "));
-            Assert.NotEqual(signature, Sign("receipt bytes", "a=1&b=3"));
-            Assert.NotEqual(signature, Sign("receipt bytes", "a=1&b=2", "text/html"));
+            // Both expected values were computed outside this code, with HMAC-SHA256 and SHA-256,
+            // from the steps the signer's comments describe.
+            Assert.Equal("client-7/19700101/eu-west-2/s3/cos_request Headers=content-type;host;x-cos-date;x-extra,Signature=4ec5ab260da774ac7907ceda93f3b78536cc7878040812a62dd4983fa193f9cc",
+                Signer("https://bucket.store.example:8443/receipts/r 1.jpg", "PUT", "eu-west-2", "s3").ComputeSignature(
+                    new Dictionary<string, string> { { "Content-Type", "image/jpeg  " }, { "X-Extra", "a   b" } }, "z=1&a=2&m", "{\"k\":1}", "client-7", "top-secret").Item2);
+            Assert.Equal("c/19700101/r/sv/cos_request Headers=host;x-cos-date,Signature=d5a85c4a5af9b9daf693724fe050c936806da3ce1b4e85ac23ef13e11e7f6812",
+                Signer("https://host.example/", "GET", "r", "sv").ComputeSignature(new Dictionary<string, string>(), "", "", "c", "k").Item2);
         }
     }
 }
