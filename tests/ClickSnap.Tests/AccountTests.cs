@@ -24,17 +24,6 @@ namespace ClickSnap.Tests
         {
         }
 
-        /// <summary>Menu Sign In, then the landing page's entry of this type.</summary>
-        private static T OpenFromSignIn<T>(SignInJoinType type) where T : Page
-        {
-            UiAwait(() => Main.Navigate(MenuItemType.SignIn));
-            var navigation = Ui(() => (NavigationPage)Main.Detail);
-            var landing = Ui(() => (SignInJoinPage)navigation.CurrentPage);
-            Ui(() => ((BaseSignInJoinViewModel)landing.BindingContext).OpenViewCommand.Execute(type));
-            Assert.True(WaitFor(() => navigation.CurrentPage is T));
-            return Ui(() => (T)navigation.CurrentPage);
-        }
-
         private static bool MenuShowsSignOut(MenuPage menu) =>
             menu.FindByName<Label>("CheckOut").IsVisible && !menu.FindByName<Label>("CheckIn").IsVisible;
 
@@ -138,7 +127,7 @@ namespace ClickSnap.Tests
 
             UiAwait(() => model.JoinCommand.ExecuteAsync(null));
 
-            Assert.True(WaitFor(() => Dialogs.Alerts.Count > 0));
+            Assert.True(WaitForAlert(null, "Unsupported Zalmevo Sign-Up method"));
             Assert.Contains(App.Log.Lines, l => l.Contains("register_pf_user -> error 114"));
             Assert.False(SignedIn);
         }
@@ -154,7 +143,7 @@ namespace ClickSnap.Tests
 
             Assert.True(WaitForAlert("Password reset"));
             Assert.Contains(LogSince(start), l => l.StartsWith("password reset sent to " + AppFixture.DemoEmail));
-            Assert.True(WaitFor(() => ((NavigationPage)Main.Detail).CurrentPage is SignInJoinPage));
+            Assert.True(WaitFor(() => Top is SignInJoinPage));
         }
 
         [Fact]

@@ -14,6 +14,8 @@ using ClickSnap.Main.Views;
 using ClickSnap.Shared.Api.Services;
 using ClickSnap.Shared.Services;
 using ClickSnap.SignInJoin.Models;
+using ClickSnap.SignInJoin.ViewModels;
+using ClickSnap.SignInJoin.Views;
 using ClickSnap.Stubs.Api;
 using CommonServiceLocator;
 using Plugin.Connectivity;
@@ -107,7 +109,8 @@ namespace ClickSnap.Tests
             var session = Get<ISessionService>();
             if (session.IsUserLoggedIn())
                 Ui(() => session.LogoutUser(true));
-            Thread.Sleep(700); // alerts come 300-600 ms after they are asked for
+            // Alerts come 300 ms after the main thread asks: once it idles longer, none is coming.
+            SpinWait.SpinUntil(() => ActivityThread.IdleTime.TotalMilliseconds > 400, 10000);
             foreach (var alert in Dialogs.Alerts)
                 Dialogs.Close(alert);
             UiAwait(async () =>
@@ -151,6 +154,32 @@ namespace ClickSnap.Tests
 
         protected static bool WaitForAlert(string title, string message = null) =>
             WaitFor(() => Dialogs.Alerts.Any(a => a.Title == title && (message == null || a.Message == message)));
+
+        protected static Page Top => Ui(() => Main.Detail.Navigation.NavigationStack.Last());
+
+        protected static IEnumerable<Element> Elements(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
+
+        protected static void Tap(Button button) => Ui(() => ((IButtonController)button).SendClicked());
+
+        /// <summary>Menu Sign In, then the landing page's entry of this type.</summary>
+        protected static T OpenFromSignIn<T>(SignInJoinType type) where T : Page
+        {
+            UiAwait(() => Main.Navigate(MenuItemType.SignIn));
+            var landing = (SignInJoinPage)Top;
+            Ui(() => ((BaseSignInJoinViewModel)landing.BindingContext).OpenViewCommand.Execute(type));
+            Assert.True(WaitFor(() => Top is T));
+            return (T)Top;
+        }
+
+        /// <summary>Waits for the page top gives to show the seed file's HTML.</summary>
+        protected void AssertShowsDocument(Func<Page> top, string file)
+        {
+            var seed = File.ReadAllText(Path.Combine(App.DataDir, file));
+            string html = null;
+            Assert.True(WaitFor(() => (html = ((top() as TermsAndConditions)?.FindByName<WebView>("TermsWebView").Source as HtmlWebViewSource)?.Html) != null));
+            Assert.Contains(seed.Substring(seed.IndexOf("-->") + 3).Trim(), html);
+        }
 
         protected static bool SignedIn => Get<ISessionService>().IsUserLoggedIn();
 

@@ -1,14 +1,11 @@
 using System.IO;
 using System.Linq;
 using ClickSnap.AccountBalance.ViewModels;
-using ClickSnap.Deals.ViewModels;
 using ClickSnap.Help.ViewModels;
 using ClickSnap.Main.Models;
 using ClickSnap.SettingsSection.ViewModels;
-using ClickSnap.Shared.Api.Models.ClickSnap.StaticContent;
-using ClickSnap.Shared.Api.Models.Services;
-using ClickSnap.Shared.Api.Services;
-using ClickSnap.Shared.Services;
+using ClickSnap.SignInJoin.ViewModels;
+using ClickSnap.SignInJoin.Views;
 using Xamarin.Forms;
 using Xunit;
 
@@ -24,13 +21,7 @@ namespace ClickSnap.Tests
         private static T Open<T>(MenuItemType entry)
         {
             UiAwait(() => Main.Navigate(entry));
-            return Ui(() => (T)((NavigationPage)Main.Detail).CurrentPage.BindingContext);
-        }
-
-        private string SeedHtml(string file)
-        {
-            var text = File.ReadAllText(Path.Combine(App.DataDir, file));
-            return text.Substring(text.IndexOf("-->") + 3).Trim();
+            return Ui(() => (T)Top.BindingContext);
         }
 
         [Fact]
@@ -59,22 +50,16 @@ namespace ClickSnap.Tests
         [Fact]
         public void EachDocumentPageShowsTheServersHtmlForItsKind()
         {
-            var kinds = new[]
-            {
-                (StaticContentTypes.ClickSnapTermsAndConditions, "terms.html"),
-                (StaticContentTypes.ZalmevoTermsAndConditions, "privacy.html"),
-                (StaticContentTypes.UploadReciptTips, "photo_tips.html"),
-            };
-            foreach (var (kind, file) in kinds)
-            {
-                var model = new TermsAndConditionsViewModel(Get<IApiStaticContentService>(), Get<IDialogService>(), kind);
+            Open<SettingsPageViewModel>(MenuItemType.Settings);
+            Tap(Ui(() => Elements(Top).OfType<Button>().Single(b => b.Text == "Terms and conditions")));
+            AssertShowsDocument(() => Top, "terms.html");
 
-                Ui(() => model.LoadCommand.Execute(null));
-
-                Assert.True(WaitFor(() => model.TermsAndConditions != null), kind.ToString());
-                Assert.Contains(SeedHtml(file), model.TermsAndConditions.Html);
-                foreach (var (_, other) in kinds.Where(k => k.Item2 != file))
-                    Assert.DoesNotContain(SeedHtml(other), model.TermsAndConditions.Html);
+            var join = OpenFromSignIn<JoinPage>(SignInJoinType.Join);
+            foreach (var (row, file) in new[] { (SignInJoinType.Terms, "terms.html"), (SignInJoinType.Privacy, "privacy.html") })
+            {
+                Tap(Ui(() => Elements(join).OfType<Button>().Single(b => Equals(b.CommandParameter, row))));
+                AssertShowsDocument(() => Top, file);
+                UiAwait(() => join.Navigation.PopAsync(false));
             }
         }
 

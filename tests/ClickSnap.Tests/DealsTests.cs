@@ -1,6 +1,5 @@
 using System.Linq;
 using Android.App;
-using ClickSnap.Deals.Models;
 using ClickSnap.Deals.ViewModels;
 using ClickSnap.Deals.Views;
 using ClickSnap.Main.Models;
@@ -38,7 +37,7 @@ namespace ClickSnap.Tests
 
             var main = Main;
             Assert.NotNull(main);
-            Assert.IsType<DealsPage>(Ui(() => ((NavigationPage)main.Detail).CurrentPage));
+            Assert.IsType<DealsPage>(Top);
             var menu = Assert.IsType<MenuPage>(main.Master);
             Assert.Equal("V: 1.0", ((MenuViewModel)menu.BindingContext).VersionApplication);
         }
@@ -100,15 +99,24 @@ namespace ClickSnap.Tests
             Assert.StartsWith("at Oakhollow Superstore", model.FilterText);
         }
 
+        /// <summary>Taps the deal's row, as a user does.</summary>
+        private static DealPage OpenDeal(string dealId)
+        {
+            var list = Ui(() => Top.FindByName<ListView>("TheListView"));
+            var model = (DealsPageViewModel)list.BindingContext;
+            UiAwait(() => model.LoadItemsCommand.ExecuteAsync(null));
+            var index = model.Deals.IndexOf(model.Deals.Single(d => d.DealId == dealId));
+            Ui(() => list.NotifyRowTapped(0, index, ((ITemplatedItemsView<Cell>)list).TemplatedItems[index], false));
+            Assert.True(WaitFor(() => Top is DealPage));
+            return (DealPage)Top;
+        }
+
         [Fact]
         public void DealPageShowsTheDealAndTheStoresItIsValidAt()
         {
-            var model = Loaded();
-            var eggs = model.Deals.Single(d => d.DealId == "203");
+            var page = OpenDeal("203");
 
-            var page = Ui(() => new DealPage(eggs, model.Retailers));
-
-            Assert.Same(eggs, ((DealPageViewModel)page.BindingContext).Deal);
+            Assert.Contains(Ui(() => Elements(page).OfType<Label>().ToList()), l => l.Text == "Free-range eggs");
             var stores = Ui(() => (WrapLayout)page.FindByName<Frame>("retailers").Content);
             Assert.Equal(new[] { "Brambleway Grocers", "Juniper Foods" },
                 stores.Children.Cast<Label>().Select(l => l.Text).OrderBy(n => n));
@@ -117,9 +125,7 @@ namespace ClickSnap.Tests
         [Fact]
         public void DealPageCameraStartsTheReceiptUpload()
         {
-            var model = Loaded();
-            var page = Ui(() => new DealPage(model.Deals[0], model.Retailers));
-            UiAwait(() => Main.Detail.Navigation.PushAsync(page, false));
+            var page = OpenDeal("201");
 
             Ui(() => ((IMenuItemController)page.ToolbarItems.Single()).Activate());
 

@@ -25,8 +25,6 @@ namespace ClickSnap.Tests
         {
         }
 
-        private static Page Top => Main.Detail.Navigation.NavigationStack.Last();
-
         /// <summary>The model as SelectOfferPage hands it on: retailer, day and offers.</summary>
         private static ReceiptUploadModel Receipt() => new ReceiptUploadModel
         {
@@ -60,7 +58,7 @@ namespace ClickSnap.Tests
                     Assert.True(WaitFor(() => page.Count == i));
                 }
 
-                Ui(() => ((IButtonController)page.FindByName<Button>("uploadButton")).SendClicked());
+                Tap(page.FindByName<Button>("uploadButton"));
 
                 Assert.True(WaitFor(() => Top is UploadCompletePage || Top is UploadErrorPage, 20), "the upload did not end");
                 return Ui(() => Top);
@@ -71,8 +69,16 @@ namespace ClickSnap.Tests
             }
         }
 
-        private static IEnumerable<Element> Elements(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
+        [Fact]
+        public void TheTipsShowTheServersPhotoTips()
+        {
+            var page = Ui(() => new UploadSourcePage(Get<IApiStaticContentService>(), Get<IDialogService>(), Receipt()));
+            UiAwait(() => Main.Detail.Navigation.PushAsync(page));
+
+            Ui(() => page.OpenTipsCommand.Execute(null));
+
+            AssertShowsDocument(() => Main.Navigation.ModalStack.LastOrDefault(), "photo_tips.html");
+        }
 
         [Fact]
         public void TwoPhotosUploadAndTheServerHoldsBothPartsAndTheReceipt()
@@ -104,7 +110,7 @@ namespace ClickSnap.Tests
 
             SignIn();
             var tryAgain = Ui(() => Elements(error).OfType<Button>().Single(b => b.Text == "Try Again"));
-            Ui(() => ((IButtonController)tryAgain).SendClicked());
+            Tap(tryAgain);
 
             Assert.True(WaitFor(() => Top is UploadCompletePage, 20), "Try again did not upload");
             Assert.True(receipt.InstoreReceiptId > 0);
