@@ -103,7 +103,7 @@ namespace ClickSnap.Tests
         private static DealPage OpenDeal(string dealId)
         {
             var list = Ui(() => Top.FindByName<ListView>("TheListView"));
-            var model = (DealsPageViewModel)list.BindingContext;
+            var model = PageModel();
             UiAwait(() => model.LoadItemsCommand.ExecuteAsync(null));
             var index = model.Deals.IndexOf(model.Deals.Single(d => d.DealId == dealId));
             Ui(() => list.NotifyRowTapped(0, index, ((ITemplatedItemsView<Cell>)list).TemplatedItems[index], false));
