@@ -55,7 +55,7 @@ namespace ClickSnap.Shared.Api.Authentication
             string body, string client, string secret)
         {
 
-            var dateTime = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
+            var dateTime = DateTime.UtcNow;
             // This one stamp goes into the date header, the string to sign and the returned tuple.
             // All three must match for the server to rebuild the signature.
             string dateTimeStamp = dateTime.ToString(ISO8601BasicFormat, CultureInfo.InvariantCulture);

@@ -17,7 +17,8 @@ namespace ClickSnap.Droid.Shared.Autofac.Modules
         {
             // Transient registration: every resolve creates a new provider.
             builder.RegisterType<CryptographyProvider>().As<ICryptographyProvider>();
-            builder.RegisterType<CryptographyProvider.CryptographyHashAlgorithm>().As<IHashAlgorithm>();
+            // The wrapper is given the framework's SHA-256, the hash the signer's canonical request uses.
+            builder.Register(c => new CryptographyProvider.CryptographyHashAlgorithm(System.Security.Cryptography.SHA256.Create())).As<IHashAlgorithm>();
             // The device info singleton is registered as an existing instance, so the container
             // shares it and creates none of its own.
             builder.RegisterInstance(DeviceInfoProvider.Instance).As<IDeviceInfoProvider>();
