@@ -3,6 +3,7 @@ using System.Linq;
 using ClickSnap.Deals.Models;
 using ClickSnap.Shared.Api.Models.ClickSnap.Deals;
 using ClickSnap.Shared.AutoMapper.Extensions;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace ClickSnap.Tests
@@ -38,6 +39,10 @@ namespace ClickSnap.Tests
             Assert.Equal("Valid from 05-03-24 until 30-04-24", deal.ValidTime);
             Assert.Equal("Corner Shop", wrapper.Retailers.Single().RetailerName);
             Assert.True(wrapper.ClicksnapGdprConsentRequired);
+
+            // The converter reads the short true forms as true.
+            var flags = JsonConvert.DeserializeObject<ApiDealModel>("{\"online_deal\":\"t\",\"instore_deal\":\"y\",\"all_retailers\":\"0\"}");
+            Assert.True(flags.OnlineDeal && flags.InstoreDeal && !flags.AllRetailers);
         }
     }
 }

@@ -22,10 +22,10 @@ namespace ClickSnap
             {
                 case "true":
                 case "yes":
-                case "1":
-                    return true;
                 case "t":
                 case "y":
+                case "1":
+                    return true;
                 case "0":
                     return false;
                 default:
