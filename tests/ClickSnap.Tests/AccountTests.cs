@@ -55,7 +55,7 @@ namespace ClickSnap.Tests
 
             model.SignInModel = new SignInJoinModel { Username = AppFixture.DemoEmail, Password = "wrong-password-of-20-chars" };
             UiAwait(() => model.SignInCommand.ExecuteAsync(null));
-            Assert.True(WaitForAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle));
+            Assert.True(WaitForAlert(AppConstants.SomethingWentWrongTitle, AppConstants.ErrorMessage));
 
             model.SignInModel = new SignInJoinModel { Username = "", Password = AppFixture.DemoPassword };
             UiAwait(() => model.SignInCommand.ExecuteAsync(null));
@@ -88,6 +88,10 @@ namespace ClickSnap.Tests
                 Assert.True(SignedIn);
                 Assert.Equal(email, UserSessionModel.Current.Username);
                 Assert.Equal(email, joined);
+
+                // The form is reset for another join with its ticks cleared, so a tick sets again.
+                UiAwait(() => model.ToggleGdprConsentCommand.ExecuteAsync(null));
+                Assert.True(model.JoinModel.ClicksnapGdprConsent);
             }
             finally
             {

@@ -7,7 +7,7 @@ namespace ClickSnap.Shared.Common
     {
         public static readonly string PleaseWaitMessage = "Please wait...";
         public static readonly string OkMessage = "OK";
-        public static readonly string ErrorMessage = "Error";
-        public static readonly string SomethingWentWrongTitle = "Something went wrong. Please try again.";
+        public static readonly string ErrorMessage = "Please try again.";
+        public static readonly string SomethingWentWrongTitle = "Something went wrong";
     }
 }

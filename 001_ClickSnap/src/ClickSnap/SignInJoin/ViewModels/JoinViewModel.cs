@@ -124,7 +124,7 @@ namespace ClickSnap.SignInJoin.ViewModels
 
         private void ResetJoinModelAndGdprConsents()
         {
-            this.JoinModel = new SignInJoinModel();
+            this.JoinModel = new SignInJoinModel { ClicksnapGdprConsent = false, MarketingConsent = false, ZalmevoTermsConditionsAndPrivacy = false };
         }
 
         protected async override Task ToggleAccountHolderConsent()

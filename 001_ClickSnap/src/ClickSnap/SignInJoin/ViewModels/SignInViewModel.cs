@@ -140,7 +140,7 @@ namespace ClickSnap.SignInJoin.ViewModels
         /// </summary>
         private void ExecuteError(Exception obj)
         {
-            DialogService.ShowAlert(AppConstants.ErrorMessage, AppConstants.SomethingWentWrongTitle,
+            DialogService.ShowAlert(AppConstants.SomethingWentWrongTitle, AppConstants.ErrorMessage,
                 AppConstants.OkMessage);
         }
 
