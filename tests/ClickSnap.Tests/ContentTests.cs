@@ -27,6 +27,13 @@ namespace ClickSnap.Tests
         [Fact]
         public void AccountPageShowsTheUsersCashBackFromTheServer()
         {
+            // Signed out, the server refuses and the page stops loading.
+            var start = App.Log.Lines.Count;
+            var refused = Open<AccountBalancePageViewModel>(MenuItemType.Account);
+            Assert.True(WaitFor(() => LogSince(start).Any(l => l.EndsWith("(This method needs a signed-in user)"))));
+            Assert.True(WaitFor(() => !refused.IsBusy));
+            UiAwait(() => Main.Navigate(MenuItemType.Deals));
+
             SignIn();
 
             var model = Open<AccountBalancePageViewModel>(MenuItemType.Account);
@@ -77,6 +84,13 @@ namespace ClickSnap.Tests
                 var reloaded = Get<SettingsPageViewModel>();
                 UiAwait(() => reloaded.LoadCommand.ExecuteAsync(null));
                 Assert.False(reloaded.MarketingConsent);
+
+                // A second tap while the first save runs is not saved, and the switch shows what was.
+                Ui(() => { model.MarketingConsent = true; model.MarketingConsent = false; });
+                Assert.True(WaitFor(() => !model.IsBusy));
+                UiAwait(() => reloaded.LoadCommand.ExecuteAsync(null));
+                Assert.True(reloaded.MarketingConsent);
+                Assert.True(model.MarketingConsent);
             }
             finally
             {

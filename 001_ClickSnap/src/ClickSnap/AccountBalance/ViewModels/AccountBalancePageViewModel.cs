@@ -66,13 +66,20 @@ namespace ClickSnap.AccountBalance.ViewModels
             else if (!IsBusy)
             {
                 IsBusy = true;
-                AccountBalanceModel accountBalance = await ab.GetUserDetailsAsync();
-                // Both bound properties are set from this one response, keeping amount and link
-                // consistent.
-                accountBalanceModel = accountBalance;
-                Amount = accountBalanceModel.TotalCashback;
-                AccountUrl = accountBalanceModel.AccountUrl;
-                IsBusy = false;
+                try
+                {
+                    AccountBalanceModel accountBalance = await ab.GetUserDetailsAsync();
+                    // Both bound properties are set from this one response, keeping amount and link
+                    // consistent.
+                    accountBalanceModel = accountBalance;
+                    Amount = accountBalanceModel.TotalCashback;
+                    AccountUrl = accountBalanceModel.AccountUrl;
+                }
+                finally
+                {
+                    // Cleared when the call fails too, so a later load is not skipped.
+                    IsBusy = false;
+                }
             }
         }
 

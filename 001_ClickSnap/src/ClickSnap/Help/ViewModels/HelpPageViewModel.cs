@@ -77,9 +77,9 @@ namespace ClickSnap.Help.ViewModels
 				return;
 			IsBusy = true;
 
-			// If the service returns null, the previous list stays in place.
+			// If the service returns null or no topics list, the previous list stays in place.
 			var helpTopics = await ApiStaticContentService.GetHelpTopicsAsync();
-			if (helpTopics != null) {
+			if (helpTopics?.HelpTopics != null) {
 				// Replacing the whole collection raises one change notification instead of one per
 				// added topic.
 				HelpTopics = new ObservableCollection<HelpTopicModel>(helpTopics.HelpTopics);

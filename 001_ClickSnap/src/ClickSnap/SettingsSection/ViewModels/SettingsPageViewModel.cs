@@ -82,7 +82,7 @@ namespace ClickSnap.SettingsSection.ViewModels
                 if (hasNewValue)
                 {
                     marketingConsentLoaded = value;
-                    OnPropertyChanged(nameof(marketingConsentLoaded));
+                    OnPropertyChanged(nameof(MarketingConsentLoaded));
                 }
             }
         }
@@ -140,19 +140,21 @@ namespace ClickSnap.SettingsSection.ViewModels
 
         private async Task SaveConsent()
         {
-            // When offline this returns after the toast without reverting the switch, so the
-            // switch shows a value that was not saved.
+            // When offline this returns after the toast and reverts the switch, since nothing was
+            // saved.
             if (!CrossConnectivity.Current.IsConnected)
             {
                 dialogService.ShowNoInternetMessage();
+                SetMarketingConsent(!MarketingConsent);
                 IsBusy = false;
                 return;
             }
 
             // A save that starts while a load or another save is running returns without saving,
-            // and the switch keeps its new value.
+            // and the switch goes back to the value it had.
             if (IsBusy)
             {
+                SetMarketingConsent(!MarketingConsent);
                 return;
             }
 
