@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ClickSnap.Shared.Api.Models.Services;
 using ClickSnap.Shared.Services;
+using ClickSnap.Shared.Views;
 using ClickSnap.Upload.Models;
 using ClickSnap.Upload.Views;
 using Plugin.Media;
@@ -94,8 +95,9 @@ namespace ClickSnap.Tests
             var line = LogSince(start).Single(l => l.StartsWith("receipt " + receipt.InstoreReceiptId + " "));
             Assert.Contains("group " + receipt.GroupId + ", 2 part(s), 3000 bytes, retailer 2", line);
             Assert.Contains(receipt.ReceiptDate.ToString("yyyy-MM-dd"), line);
-            var progress = Ui(() => Main.Detail.Navigation.NavigationStack.OfType<UploadProgressPage>().Single().ViewModel);
-            Assert.Equal(100, progress.Progress);
+            var progress = Ui(() => Main.Detail.Navigation.NavigationStack.OfType<UploadProgressPage>().Single());
+            Assert.Equal(100, progress.ViewModel.Progress);
+            Assert.Equal(100, Ui(() => progress.FindByName<ProgressBox>("UploadProgress").Progress));
         }
 
         [Fact]

@@ -60,7 +60,11 @@ namespace ApiServices
                 // Overall progress is measured in bytes across all parts, so each part's stream
                 // length is read up front; e.g. photos of 200 KB and 300 KB give a total of 500
                 // KB.
-                var tProgress = new ProgressProvider(progress, parts.Sum(x => x.GetStream().Length));
+                var tProgress = new ProgressProvider(progress, parts.Sum(x =>
+                {
+                    using (var stream = x.GetStream())
+                        return stream.Length;
+                }));
                 var response = await this.UploadPhotoAsync(parts.FirstOrDefault(), tProgress, token);
 
                 // The first upload returns the group id, or -1 when the response carries no id;

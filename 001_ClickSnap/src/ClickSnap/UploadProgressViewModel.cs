@@ -91,7 +91,7 @@ namespace ClickSnap
                 // Sets the label field directly so one progress change raises both notifications,
                 // e.g. 40 gives "Uploading... (40%)".
                 uploadProgress = string.Format("Uploading... ({0}%)", value);
-                OnPropertyChanged("ProgressValue");
+                OnPropertyChanged("Progress");
                 OnPropertyChanged("UploadProgress");
             }
         }

@@ -307,7 +307,7 @@ namespace ClickSnap.Upload.Views
             }
 
             SelectedDate = day.Selected ? day : null;
-            IsNextToolbarButtonVisible = true;
+            IsNextToolbarButtonVisible = SelectedDate != null;
 
             // On Android, the day animation is committed right away, before the offers load, and
             // the offers group is expanded or hidden directly. On other platforms, the offers
@@ -415,11 +415,14 @@ namespace ClickSnap.Upload.Views
 
             // The matching deals are filtered and their views are built off the main thread. Only
             // the finished stack is handed back to be added to the layout.
+            // The day is read here, as the retailer animation's end may clear SelectedDate while
+            // the filter runs.
+            var date = SelectedDate.Date;
             var offers = await Task.Run(() =>
             {
                 var deals = Deals
                     .Where(d => d.DealRetailers.Contains(SelectedRetailer.Model.RetailerId))
-                    .Where(d => d.StartTime.Date <= SelectedDate.Date && d.EndTime.Date >= SelectedDate.Date)
+                    .Where(d => d.StartTime.Date <= date && d.EndTime.Date >= date)
                     .Where(d => d.MaxReceiptRedemptions > 0)
                     .OrderBy(d => d.Ordinal);
 
@@ -455,9 +458,10 @@ namespace ClickSnap.Upload.Views
 
         protected void HandleNextButtonAction()
 		{
-			// These writes go straight into the model's DealQuantities, so earlier selections stay
-			// unless they are overwritten.
+			// These writes go straight into the model's DealQuantities, which is emptied first so
+			// that only the offers selected now are carried forward.
 			var offersProcessed = ViewModel.DealQuantities;
+			offersProcessed.Clear();
 
             // The offers list is the only StackLayout child of OffersLayout, because the header at
             // index 0 is a ContentView. PopulateDeals adds it and ClearChildren removes it.

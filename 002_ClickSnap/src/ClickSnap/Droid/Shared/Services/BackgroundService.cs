@@ -20,8 +20,8 @@ public   class BackgroundService : Service
       }
 
       /// <summary>
-      /// A static slot that callers fill before starting the service; it is cleared after each run,
-      /// so a start without a new task does nothing.
+      /// A static slot that callers fill before starting the service; each run clears it unless a
+      /// new task was set meanwhile, so a start without a new task does nothing.
       /// </summary>
       public static Func<Task> ReceiptUploadTask;
 
@@ -29,6 +29,7 @@ public   class BackgroundService : Service
       {
 
          cts = new CancellationTokenSource();
+         var uploadTask = ReceiptUploadTask;
 
          // The token only stops the task if it is cancelled before the task begins; the upload
          // delegate itself is never given it.
@@ -36,17 +37,17 @@ public   class BackgroundService : Service
          {
             try
             {
-               if (ReceiptUploadTask != null)
+               if (uploadTask != null)
 
-                  await ReceiptUploadTask();
+                  await uploadTask();
             }
-            catch (Android.OS.OperationCanceledException)
+            catch (System.OperationCanceledException)
             {
 
             }
             finally
             {
-               ReceiptUploadTask = null;
+               Interlocked.CompareExchange(ref ReceiptUploadTask, null, uploadTask);
             }
          }, cts.Token);
 
