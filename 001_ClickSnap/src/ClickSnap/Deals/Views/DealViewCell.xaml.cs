@@ -23,9 +23,12 @@ namespace ClickSnap.Deals.Views
 			DealImage.Source = null;
 
 			var deal = BindingContext as DealModel;
-			// A non-deal context leaves the image empty.
+			// A non-deal context leaves the image empty; the child bindings still follow it.
 			if (deal == null)
+			{
+				base.OnBindingContextChanged();
 				return;
+			}
 
 			DealImage.Source = (ImageSource)deal.ImageUrl;
 

@@ -100,7 +100,7 @@ namespace ClickSnap.Main.Views
 			SettingsLabel.Style = button;
 			FavoritesLabel.Style = button;
 
-			// The pop must finish before the check below, so CurrentMenuItem is read after the
+			// The pop must finish before the check below, so CurrentPage is read after the
 			// stack returns to root.
 			await _vm.NavigationParent.PopToRootAsync();
 
