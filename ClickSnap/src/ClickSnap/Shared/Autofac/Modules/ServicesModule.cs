@@ -14,7 +14,7 @@ namespace ClickSnap.Shared.Autofac.Modules
 		{
 			builder.RegisterType<COSSignerProvider>().As<ICOSSignerProvider>();
 			// Registered without a scope, so each resolve gets a new instance.
-			builder.RegisterType<SessionService2>().As<ISessionService>();
+			builder.RegisterType<SessionService>().As<ISessionService>();
 			// InstancePerLifetimeScope shares one instance within a scope; the other services are
 			// created fresh on every resolve.
 			builder.RegisterType<ApiStaticContentService>().As<IApiStaticContentService>().InstancePerLifetimeScope();

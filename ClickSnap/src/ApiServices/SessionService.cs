@@ -7,7 +7,7 @@ using ClickSnap.Shared.Common;
 
 namespace ApiServices
 {
-    internal class SessionService2 : ISessionService
+    internal class SessionService : ISessionService
     {
         public UserSessionModel GetUserSession()
         {
