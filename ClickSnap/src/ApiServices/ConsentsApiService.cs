@@ -37,9 +37,9 @@ namespace ApiServices
         {
             // Each consent maps to 1 or 0 when it is set, and to -1 when it is not; for example,
             // an unset terms consent with marketing true gives the values -1 and 1.
-            var cost = model.ClicksnapGdprConsent?.Boolean2Int() ?? -1;
-            var overAge = model.ZalmevoTermsConditionsAndPrivacy?.Boolean2Int() ?? -1;
-            var thirdParty = model.MarketingConsent?.Boolean2Int() ?? -1;
+            var gdprConsent = model.ClicksnapGdprConsent?.Boolean2Int() ?? -1;
+            var termsConsent = model.ZalmevoTermsConditionsAndPrivacy?.Boolean2Int() ?? -1;
+            var marketingConsent = model.MarketingConsent?.Boolean2Int() ?? -1;
 
             // This envelope is the same as the one read back by GetMarketingConsent, except that
             // it carries the three consent values.
@@ -57,9 +57,9 @@ namespace ApiServices
                                   {
                                       "params", new[]
                                                 {
-                                                    cost.ToString(),
-                                                    overAge.ToString(),
-                                                    thirdParty.ToString()
+                                                    gdprConsent.ToString(),
+                                                    termsConsent.ToString(),
+                                                    marketingConsent.ToString()
                                                 }
                                   }
                               };

@@ -60,12 +60,12 @@ namespace ApiServices
                 // Overall progress is measured in bytes across all parts, so each part's stream
                 // length is read up front; e.g. photos of 200 KB and 300 KB give a total of 500
                 // KB.
-                var tProgress = new ProgressProvider(progress, parts.Sum(x =>
+                var totalProgress = new ProgressProvider(progress, parts.Sum(x =>
                 {
                     using (var stream = x.GetStream())
                         return stream.Length;
                 }));
-                var response = await this.UploadPhotoAsync(parts.FirstOrDefault(), tProgress, token);
+                var response = await this.UploadPhotoAsync(parts.FirstOrDefault(), totalProgress, token);
 
                 // The first upload returns the group id, or -1 when the response carries no id;
                 // later parts and the submit rely on this id being set on the model.
@@ -78,7 +78,7 @@ namespace ApiServices
                     // The counter is raised before each later upload, so the part index sent is
                     // the updated count.
                     model.UploadedParts += 1;
-                    await this.UploadPhotoAsync(file, tProgress, token, model.UploadedParts, model.FilePaths.Count);
+                    await this.UploadPhotoAsync(file, totalProgress, token, model.UploadedParts, model.FilePaths.Count);
                 }
 
                 await this.SubmitReceiptAsync(model);

@@ -17,18 +17,18 @@ namespace ApiServices
             var isCompressed = binaryReader.ReadBoolean();
 
             var headersSize = binaryReader.ReadUInt16();
-            var endodedHeaderBytes = new byte[headersSize];
-            binaryReader.Read(endodedHeaderBytes, 0, headersSize);
+            var encodedHeaderBytes = new byte[headersSize];
+            binaryReader.Read(encodedHeaderBytes, 0, headersSize);
 
             var streamKey = new byte[4];
             var keyLength = binaryReader.Read(streamKey, 0, 4);
 
             for (var index = 0; index < headersSize; index++)
             {
-                endodedHeaderBytes[index] = (byte)(endodedHeaderBytes[index] ^ streamKey[index % 4]);
+                encodedHeaderBytes[index] = (byte)(encodedHeaderBytes[index] ^ streamKey[index % 4]);
             }
 
-            var headerReader = new BinaryReader(new MemoryStream(endodedHeaderBytes, false));
+            var headerReader = new BinaryReader(new MemoryStream(encodedHeaderBytes, false));
             headerReader.ReadString();
             headerReader.ReadBoolean();
             var ivLength = headerReader.ReadByte();

@@ -6,6 +6,6 @@ namespace ClickSnap
     public static class AppResources
     {
         public static readonly string ToolbarButtonTitleNext = "Next";
-        public static readonly string AccountBalanceSignIn = "Sign Out";
+        public static readonly string AccountBalanceSignOut = "Sign Out";
     }
 }

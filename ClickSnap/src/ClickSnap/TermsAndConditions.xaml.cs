@@ -12,15 +12,15 @@ namespace ClickSnap
             BindingContext = viewmodel;
             // Email and phone links are handed to the OS and cancelled in the web view, which
             // cannot load these schemes.
-            this.TermsWebView.Navigating += (f, g) =>
+            this.TermsWebView.Navigating += (sender, e) =>
             {
-                if (g.Url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase)
-                    || g.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase)) {
+                if (e.Url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase)
+                    || e.Url.StartsWith("tel:", StringComparison.OrdinalIgnoreCase)) {
                     try {
                         // Failures opening the link are swallowed; navigation is still cancelled.
-                        Device.OpenUri(new Uri(g.Url));
+                        Device.OpenUri(new Uri(e.Url));
                     } catch {}
-                    g.Cancel = true;
+                    e.Cancel = true;
                 }
             };
         }

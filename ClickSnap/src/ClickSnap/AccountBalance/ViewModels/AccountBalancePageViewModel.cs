@@ -17,11 +17,11 @@ namespace ClickSnap.AccountBalance.ViewModels
     /// </summary>
     public class AccountBalancePageViewModel : BasePageViewModel
     {
-        private readonly IApiAccountService ab;
-        private readonly IDialogService p;
+        private readonly IApiAccountService accountService;
+        private readonly IDialogService dialogService;
         protected AccountBalanceModel accountBalanceModel;
         protected decimal amount;
-        protected string account;
+        protected string accountUrl;
         protected RelayCommand loadAccountBalanceCommand;
 
         public decimal Amount
@@ -35,10 +35,10 @@ namespace ClickSnap.AccountBalance.ViewModels
         }
         public string AccountUrl
         {
-            get => account;
+            get => accountUrl;
             set
             {
-                account = value;
+                accountUrl = value;
                 OnPropertyChanged(nameof(AccountUrl));
             }
         }
@@ -50,8 +50,8 @@ namespace ClickSnap.AccountBalance.ViewModels
 
         public AccountBalancePageViewModel(IApiAccountService account, IDialogService dialogs)
         {
-            ab = account;
-            p = dialogs;
+            accountService = account;
+            dialogService = dialogs;
         }
 
         protected async Task LoadAccountBalance()
@@ -60,7 +60,7 @@ namespace ClickSnap.AccountBalance.ViewModels
             // warning and clears the busy state.
             if (!CrossConnectivity.Current.IsConnected)
             {
-                p.ShowNoInternetMessage();
+                dialogService.ShowNoInternetMessage();
                 IsBusy = false;
             }
             else if (!IsBusy)
@@ -68,7 +68,7 @@ namespace ClickSnap.AccountBalance.ViewModels
                 IsBusy = true;
                 try
                 {
-                    AccountBalanceModel accountBalance = await ab.GetUserDetailsAsync();
+                    AccountBalanceModel accountBalance = await accountService.GetUserDetailsAsync();
                     // Both bound properties are set from this one response, keeping amount and link
                     // consistent.
                     accountBalanceModel = accountBalance;
@@ -86,6 +86,6 @@ namespace ClickSnap.AccountBalance.ViewModels
         /// <summary>
         /// The cancellation token is not passed on; a started load always runs to completion.
         /// </summary>
-        private async Task CheckForLoadAccountBalance(CancellationToken fn) => await LoadAccountBalance();
+        private async Task CheckForLoadAccountBalance(CancellationToken token) => await LoadAccountBalance();
     }
 }

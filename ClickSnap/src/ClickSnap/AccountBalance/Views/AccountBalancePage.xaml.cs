@@ -26,7 +26,7 @@ namespace ClickSnap.AccountBalance.Views
 
             BindingContext = new AccountBalancePageViewModel(account, dialogs);
 
-            ToolbarItems.Add(new ToolbarItem(AppResources.AccountBalanceSignIn, null, () =>
+            ToolbarItems.Add(new ToolbarItem(AppResources.AccountBalanceSignOut, null, () =>
             {
                 _sessionService.LogoutUser(false);
             }, ToolbarItemOrder.Primary, 0));

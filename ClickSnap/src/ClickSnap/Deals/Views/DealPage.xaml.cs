@@ -48,7 +48,7 @@ namespace ClickSnap.Deals.Views
             };
             // Only retailers whose RetailerId appears in the deal's DealRetailers are
             // shown.
-            foreach (var retailer in AllRetailers.Where(ez => filter.Contains(ez.RetailerId)))
+            foreach (var retailer in AllRetailers.Where(r => filter.Contains(r.RetailerId)))
             {
                 var label = new Label()
                 {

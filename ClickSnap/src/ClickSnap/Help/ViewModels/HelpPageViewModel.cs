@@ -78,11 +78,11 @@ namespace ClickSnap.Help.ViewModels
 			IsBusy = true;
 
 			// If the service returns null or no topics list, the previous list stays in place.
-			var helpTopics = await ApiStaticContentService.GetHelpTopicsAsync();
-			if (helpTopics?.HelpTopics != null) {
+			var response = await ApiStaticContentService.GetHelpTopicsAsync();
+			if (response?.HelpTopics != null) {
 				// Replacing the whole collection raises one change notification instead of one per
 				// added topic.
-				HelpTopics = new ObservableCollection<HelpTopicModel>(helpTopics.HelpTopics);
+				HelpTopics = new ObservableCollection<HelpTopicModel>(response.HelpTopics);
 			}
 
 			IsBusy = false;

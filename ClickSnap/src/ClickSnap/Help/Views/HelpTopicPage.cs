@@ -23,21 +23,21 @@ namespace ClickSnap.Help.Views
             // Links whose URL starts with the configured prefix are opened in the device browser
             // and cancelled in the web view, so the help page stays loaded; other links navigate
             // inside the web view.
-            webview.Navigating += (er, es) =>
+            webview.Navigating += (sender, e) =>
             {
-                if (es.Url.StartsWith(ResourceStrings.GetString(20949)))
+                if (e.Url.StartsWith(ResourceStrings.GetString(20949)))
                 {
                     try
                     {
                         // A URL that Uri cannot parse, or a failed launch, is swallowed so the
                         // cancel below still runs.
-                        Device.OpenUri(new Uri(es.Url));
+                        Device.OpenUri(new Uri(e.Url));
                     }
                     catch (Exception)
                     {
                     }
 
-                    es.Cancel = true;
+                    e.Cancel = true;
                 }
             };
         }

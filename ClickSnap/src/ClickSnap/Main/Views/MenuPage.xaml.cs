@@ -45,10 +45,10 @@ namespace ClickSnap.Main.Views
 
 			// Signed-in users get the normal entry style for Settings and Favorites; signed-out
 			// users get the inverted style, marking them as different.
-			var button = isloggedin ? Application.Current.Resources["smallSpecialButtonStyle"] as Style : Application.Current.Resources["rectangularInvertedButton"] as Style;
+			var style = isloggedin ? Application.Current.Resources["smallSpecialButtonStyle"] as Style : Application.Current.Resources["rectangularInvertedButton"] as Style;
 
-			SettingsLabel.Style = button;
-			FavoritesLabel.Style = button;
+			SettingsLabel.Style = style;
+			FavoritesLabel.Style = style;
 		}
 
 		protected override void OnAppearing()
@@ -65,9 +65,9 @@ namespace ClickSnap.Main.Views
 				CheckOut.IsVisible = false;
 				CheckIn.IsVisible = true;
 
-				var button = Application.Current.Resources["rectangularInvertedButton"] as Style;
-				SettingsLabel.Style = button;
-				FavoritesLabel.Style = button;
+				var style = Application.Current.Resources["rectangularInvertedButton"] as Style;
+				SettingsLabel.Style = style;
+				FavoritesLabel.Style = style;
 
 				_vm.OpenCommand.Execute(MenuItemType.Deals);
 
@@ -96,9 +96,9 @@ namespace ClickSnap.Main.Views
 			CheckOut.IsVisible = true;
 			CheckIn.IsVisible = false;
 
-			var button = Application.Current.Resources["smallSpecialButtonStyle"] as Style;
-			SettingsLabel.Style = button;
-			FavoritesLabel.Style = button;
+			var style = Application.Current.Resources["smallSpecialButtonStyle"] as Style;
+			SettingsLabel.Style = style;
+			FavoritesLabel.Style = style;
 
 			// The pop must finish before the check below, so CurrentPage is read after the
 			// stack returns to root.
@@ -114,9 +114,9 @@ namespace ClickSnap.Main.Views
 			CheckOut.IsVisible = true;
 			CheckIn.IsVisible = false;
 
-			var button = Application.Current.Resources["smallSpecialButtonStyle"] as Style;
-			SettingsLabel.Style = button;
-			FavoritesLabel.Style = button;
+			var style = Application.Current.Resources["smallSpecialButtonStyle"] as Style;
+			SettingsLabel.Style = style;
+			FavoritesLabel.Style = style;
 
 			await _vm.NavigationParent.PopToRootAsync();
 

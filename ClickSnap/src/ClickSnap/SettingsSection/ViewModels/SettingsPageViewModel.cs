@@ -101,7 +101,7 @@ namespace ClickSnap.SettingsSection.ViewModels
 
             // RelayCommand reports exceptions through Error rather than throwing to the caller, so
             // these handlers are where failures get cleaned up.
-            LoadCommand.Error += LoadCendError;
+            LoadCommand.Error += LoadError;
             SaveCommand.Error += SaveError;
         }
 
@@ -131,7 +131,7 @@ namespace ClickSnap.SettingsSection.ViewModels
             IsBusy = false;
         }
 
-        private void LoadCendError(Exception ex)
+        private void LoadError(Exception ex)
         {
             // Clears the busy flag after a failed load so that later loads and saves are not
             // blocked by the IsBusy check.

@@ -13,15 +13,15 @@ namespace ClickSnap.SignInJoin.Views
         /// <summary>
         /// Null when BindingContext is unset or another type.
         /// </summary>
-        BaseSignInJoinViewModel d_ => BindingContext as BaseSignInJoinViewModel;
+        BaseSignInJoinViewModel ViewModel => BindingContext as BaseSignInJoinViewModel;
         public SignInJoinPage(BaseSignInJoinViewModel model)
         {
             InitializeComponent();
 
             BindingContext = model;
-            // Navigation must be assigned after BindingContext, because d_ reads it back; if the
-            // model isn't a BaseSignInJoinViewModel, d_ is null and this line throws.
-            d_.Navigation = Navigation;
+            // Navigation must be assigned after BindingContext, because ViewModel reads it back; if
+            // the model isn't a BaseSignInJoinViewModel, ViewModel is null and this line throws.
+            ViewModel.Navigation = Navigation;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace ClickSnap.Upload.Models
     /// </summary>
     public class ReceiptUploadModel
     {
-        private string retaierId;
+        private string retailerId;
         private int groupId;
         private DateTime receiptDate;
         private Dictionary<int, int> dealQuantities;
@@ -20,7 +20,7 @@ namespace ClickSnap.Upload.Models
         private int instoreReceiptId;
         private decimal receiptTotal;
 
-        public string RetailerId { get => retaierId; set => retaierId = value; }
+        public string RetailerId { get => retailerId; set => retailerId = value; }
         public int GroupId { get => groupId; set => groupId = value; }
         public DateTime ReceiptDate { get => receiptDate; set => receiptDate = value; }
         public Dictionary<int, int> DealQuantities { get => dealQuantities; set => dealQuantities = value; }

@@ -8,7 +8,7 @@ namespace ClickSnap.Upload.Views
     {
         public Size OriginalSize { get; set; }
 
-        public bool IsVisible { get; set; } = false;
+        public bool IsExpanded { get; set; } = false;
 
         public GroupLayout()
         {
@@ -26,7 +26,7 @@ namespace ClickSnap.Upload.Views
 
                 // While collapsed, the panel keeps the full width but reports the fixed height
                 // from ResourceData.GetDouble(23) instead of the child's height.
-                if (IsVisible == false)
+                if (IsExpanded == false)
                     return new SizeRequest(
                         new Size(widthConstraint, ResourceData.GetDouble(23)));
                 else
@@ -69,7 +69,7 @@ namespace ClickSnap.Upload.Views
         public void ExpandWithoutAnimation()
         {
             var measure = MeasureContent(Width, Height);
-            IsVisible = true;
+            IsExpanded = true;
             var size = measure.Request;
             HeightRequest = size.Height;
             OnSizeChanged();
@@ -84,7 +84,7 @@ namespace ClickSnap.Upload.Views
             return new Animation(
                 (d) =>
                 {
-                    IsVisible = true;
+                    IsExpanded = true;
                     HeightRequest = d;
                 }, ResourceData.GetDouble(23), measure.Request.Height, Easing.CubicOut, () =>
                 {
@@ -96,9 +96,9 @@ namespace ClickSnap.Upload.Views
         {
             return new Animation(d =>
             {
-                // IsVisible stays true while collapsing, so OnMeasure keeps reporting the child's
+                // IsExpanded stays true while collapsing, so OnMeasure keeps reporting the child's
                 // full size.
-                IsVisible = true;
+                IsExpanded = true;
                 HeightRequest = d;
 
             }, Height, ResourceData.GetDouble(23), Easing.CubicOut);

@@ -82,14 +82,14 @@ namespace ClickSnap.Upload.Views
 
 			// Compute the width of each Label
             var width = this.Width / QuantityPageSize - 1;
-            var h = QuantityPageSize;
+            var labelCount = QuantityPageSize;
 
-            if (deal.MaxReceiptRedemptions > h)
+            if (deal.MaxReceiptRedemptions > labelCount)
             {
-                h = deal.MaxReceiptRedemptions;
+                labelCount = deal.MaxReceiptRedemptions;
             }
 
-            for (var i = 0; i < h; i++)
+            for (var i = 0; i < labelCount; i++)
             {
                 var label = new Label();
                 label.Resources = new ResourceDictionary();
@@ -142,10 +142,10 @@ namespace ClickSnap.Upload.Views
 
         protected void QuantityTapped(object sender, EventArgs e)
         {
-            foreach (var tmp in QuantityStackLayout.Children)
+            foreach (var child in QuantityStackLayout.Children)
             {
                 // Only labels are reset; the grey border BoxViews share the same children list.
-                if (tmp is Label label)
+                if (child is Label label)
                 {
                     if (!label.IsEnabled) continue;
 

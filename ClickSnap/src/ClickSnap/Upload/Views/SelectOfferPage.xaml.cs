@@ -338,7 +338,7 @@ namespace ClickSnap.Upload.Views
             {
                 if (Device.RuntimePlatform == Device.Android)
                 {
-                    OffersGroup.IsVisible = false;
+                    OffersGroup.IsExpanded = false;
                     OffersGroup.HeightRequest = 0;
                 }
                 else
@@ -373,9 +373,9 @@ namespace ClickSnap.Upload.Views
         /// <summary>
         /// Clears the day selection.
         /// </summary>
-        /// <param name="arg1">Arg1.</param>
-        /// <param name="arg2">Arg2.</param>
-        protected void ClearDaySelection(double arg1, bool arg2)
+        /// <param name="finalValue">The animation's final value.</param>
+        /// <param name="cancelled">Whether the animation was cancelled.</param>
+        protected void ClearDaySelection(double finalValue, bool cancelled)
         {
             foreach (var child in DaysLayout.Children) {
                 var day = child as DaySelectorView;

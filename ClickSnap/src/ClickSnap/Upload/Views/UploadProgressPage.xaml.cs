@@ -53,7 +53,7 @@ namespace ClickSnap.Upload.Views
             return true;
         }
 
-        protected void UploadCommand_Success(object args, EventArgs e)
+        protected void UploadCommand_Success(object sender, EventArgs e)
         {
             // Upload events may arrive off the UI thread, so navigation is marshalled to the main
             // thread.

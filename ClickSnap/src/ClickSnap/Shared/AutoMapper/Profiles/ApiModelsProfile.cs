@@ -18,10 +18,10 @@ namespace ClickSnap.Shared.AutoMapper.Profiles
             // The "/upload/" segment gets "w_715,c_scale/" inserted so images come back scaled to
             // 715 pixels wide; a URL without that segment passes through unchanged.
             CreateMap<ApiDealModel, DealModel>()
-                .ForMember(d => d.ImageUrl, dst => dst.MapFrom(src => src.ImageUrl.Replace("/upload/", "/upload/w_715,c_scale/")))
-                .ForMember(d => d.LargeImageUrl, dst => dst.MapFrom(src => src.LargeImageUrl.Replace("/upload/", "/upload/w_715,c_scale/")))
-                .ForMember(d => d.StartTime, dst => dst.MapFrom(src => DateTime.Parse(src.StartTime)))
-                .ForMember(d => d.EndTime, dst => dst.MapFrom(src => DateTime.Parse(src.EndTime)))
+                .ForMember(d => d.ImageUrl, opt => opt.MapFrom(src => src.ImageUrl.Replace("/upload/", "/upload/w_715,c_scale/")))
+                .ForMember(d => d.LargeImageUrl, opt => opt.MapFrom(src => src.LargeImageUrl.Replace("/upload/", "/upload/w_715,c_scale/")))
+                .ForMember(d => d.StartTime, opt => opt.MapFrom(src => DateTime.Parse(src.StartTime)))
+                .ForMember(d => d.EndTime, opt => opt.MapFrom(src => DateTime.Parse(src.EndTime)))
                 .AfterMap((src, dst) =>
                 {
                     // Runs after member mapping so the parsed dates are already set; a 2024-03-05

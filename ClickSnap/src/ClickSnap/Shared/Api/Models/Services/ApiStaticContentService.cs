@@ -35,12 +35,12 @@ namespace ClickSnap.Shared.Api.Models.Services
         { JsonRpc.JsonRpcMethod, "content.info.get" },
         { JsonRpc.JsonRpcParams, new string[0] },
       };
-      ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiStaticContentWrapperModel>> request = await PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiStaticContentWrapperModel>>>(string.Empty, Json(requestContent));
+      ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiStaticContentWrapperModel>> response = await PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiStaticContentWrapperModel>>>(string.Empty, Json(requestContent));
       // Any missing level of the response (no result, no data or no content) makes this return
       // null rather than throw.
-      if (request?.Result?.Data?.Content != null)
+      if (response?.Result?.Data?.Content != null)
       {
-        return request.Result.Data.Content.Map<TermsAndConditionsModel>();
+        return response.Result.Data.Content.Map<TermsAndConditionsModel>();
       }
 
       return null;
@@ -69,11 +69,11 @@ namespace ClickSnap.Shared.Api.Models.Services
         { JsonRpc.JsonRpcMethod, "help.topics.get" },
         { JsonRpc.JsonRpcParams, new string[0] },
       };
-      ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiHelpTopicsWrapperModel>> request = await PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiHelpTopicsWrapperModel>>>(string.Empty, Json(requestContent));
-      if (request?.Result?.Data != null)
+      ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiHelpTopicsWrapperModel>> response = await PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiHelpTopicsWrapperModel>>>(string.Empty, Json(requestContent));
+      if (response?.Result?.Data != null)
       {
         // Cached only when data came back, so a failed or empty response is never stored.
-        _helpTopics = request.Result.Data.Map<HelpTopicsWrapperModel>();
+        _helpTopics = response.Result.Data.Map<HelpTopicsWrapperModel>();
         return _helpTopics;
       }
 
