@@ -37,11 +37,9 @@ namespace ApiServices
                 {"receiptParts", new string[0] }
             };
 
-            var task = PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiDealsWrapperModel>>>(string.Empty, this.Json(parameters));
+            var response = await PostAsync<ApiClickSnapPayloadModel<ApiClickSnapPayloadWrapperModel<ApiDealsWrapperModel>>>(string.Empty, this.Json(parameters));
 
-            await task;
-
-            var data = task.Result?.Result?.Data;
+            var data = response?.Result?.Data;
             if (data != null)
             {
                 // Only a successful response replaces the cache; a null response leaves the
@@ -65,11 +63,11 @@ namespace ApiServices
                     using (var stream = x.GetStream())
                         return stream.Length;
                 }));
-                var response = await this.UploadPhotoAsync(parts.FirstOrDefault(), totalProgress, token);
+                var groupId = await this.UploadPhotoAsync(parts.FirstOrDefault(), totalProgress, token);
 
                 // The first upload returns the group id, or -1 when the response carries no id;
                 // later parts and the submit rely on this id being set on the model.
-                model.GroupId = response;
+                model.GroupId = groupId;
 
                 // The first part was already sent with the default index 1 and a total of 0, so
                 // only the remaining parts are counted here.
@@ -107,13 +105,12 @@ namespace ApiServices
                 }}}
             };
 
-            var uploadRequest = PostAsync<ApiUploadReceiptSuccessModelWrapper>(string.Empty, Json(parameters));
-            await uploadRequest;
+            var response = await PostAsync<ApiUploadReceiptSuccessModelWrapper>(string.Empty, Json(parameters));
 
             // The receipt id is set only when every level of the response is present.
-            if (uploadRequest.Result != null && uploadRequest.Result.Result != null && uploadRequest.Result.Result.Data != null)
+            if (response != null && response.Result != null && response.Result.Data != null)
             {
-                model.InstoreReceiptId = uploadRequest.Result.Result.Data.InstoreReceiptId;
+                model.InstoreReceiptId = response.Result.Data.InstoreReceiptId;
             }
         }
     }

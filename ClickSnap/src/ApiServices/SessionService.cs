@@ -25,8 +25,7 @@ namespace ApiServices
         public bool IsUserLoggedIn()
         {
             var userSessionModel = GetUserSession();
-            var isValid = userSessionModel != null && userSessionModel.IsValid();
-            return isValid;
+            return userSessionModel != null && userSessionModel.IsValid();
         }
 
         /// <summary>

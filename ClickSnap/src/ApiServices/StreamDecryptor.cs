@@ -6,10 +6,8 @@ namespace ApiServices
     internal class StreamDecryptor
     {
 
-        public static System.IO.MemoryStream Decrypt(Stream input)
+        public static MemoryStream Decrypt(Stream input)
         {
-            MemoryStream memoryStream = default(MemoryStream);
-
             var binaryReader = new BinaryReader(input);
             var aesAlg = Aes.Create();
 
@@ -21,7 +19,7 @@ namespace ApiServices
             binaryReader.Read(encodedHeaderBytes, 0, headersSize);
 
             var streamKey = new byte[4];
-            var keyLength = binaryReader.Read(streamKey, 0, 4);
+            binaryReader.Read(streamKey, 0, 4);
 
             for (var index = 0; index < headersSize; index++)
             {
@@ -40,7 +38,7 @@ namespace ApiServices
             headerReader.Read(aesKey, 0, aesKeyLength);
 
             aesAlg.Key = aesKey;
-            memoryStream = new MemoryStream();
+            var memoryStream = new MemoryStream();
 
             if (isEncrypted)
             {

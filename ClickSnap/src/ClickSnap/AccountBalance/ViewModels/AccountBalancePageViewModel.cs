@@ -68,10 +68,9 @@ namespace ClickSnap.AccountBalance.ViewModels
                 IsBusy = true;
                 try
                 {
-                    AccountBalanceModel accountBalance = await accountService.GetUserDetailsAsync();
                     // Both bound properties are set from this one response, keeping amount and link
                     // consistent.
-                    accountBalanceModel = accountBalance;
+                    accountBalanceModel = await accountService.GetUserDetailsAsync();
                     Amount = accountBalanceModel.TotalCashback;
                     AccountUrl = accountBalanceModel.AccountUrl;
                 }

@@ -180,10 +180,9 @@ namespace ClickSnap.Deals.ViewModels
 
 		void LoadItemsCommand_Error(Exception ex)
 		{
-			var webEx = ex as WebException;
 			// The alert appears only for a WebException or when the device is offline. Other
 			// errors show nothing.
-			if (webEx != null || !CrossConnectivity.Current.IsConnected)
+			if (ex is WebException || !CrossConnectivity.Current.IsConnected)
 			{
 				this.DialogService.ShowAlert("No internet", "Something went wrong with your internet connection or the server is not responding", "Ok");
 			}

@@ -24,9 +24,9 @@ namespace ClickSnap.SettingsSection.ViewModels
 
         private readonly IApiStaticContentService apiStaticContentService;
 
-        private ClickSnap.Shared.Commands.RelayCommand loadCommand;
+        private RelayCommand loadCommand;
 
-        private ClickSnap.Shared.Commands.RelayCommand saveCommand;
+        private RelayCommand saveCommand;
 
         private Command<SignInJoinType> openViewCommand;
 
@@ -34,9 +34,9 @@ namespace ClickSnap.SettingsSection.ViewModels
 
         private bool marketingConsentLoaded;
 
-        public RelayCommand LoadCommand => loadCommand ?? (loadCommand = new ClickSnap.Shared.Commands.RelayCommand((CancellationToken token) => OnLoadCommand(token)));
+        public RelayCommand LoadCommand => loadCommand ?? (loadCommand = new RelayCommand((CancellationToken token) => OnLoadCommand(token)));
 
-        public RelayCommand SaveCommand => saveCommand ?? (saveCommand = new ClickSnap.Shared.Commands.RelayCommand((CancellationToken token) => OnSaveCommand(token)));
+        public RelayCommand SaveCommand => saveCommand ?? (saveCommand = new RelayCommand((CancellationToken token) => OnSaveCommand(token)));
 
         public Command<SignInJoinType> OpenViewCommand => openViewCommand ?? (openViewCommand = new Command<SignInJoinType>(OnOpenViewCommand));
 
@@ -48,11 +48,8 @@ namespace ClickSnap.SettingsSection.ViewModels
             }
             set
             {
-                var oldValue = marketingConsent;
-                var hasNewValue = oldValue != value;
-
                 // Only a real change triggers a save; reassigning the same value sends no request.
-                if (hasNewValue)
+                if (marketingConsent != value)
                 {
                     // The field is set and change-notified before the save runs, so SaveConsent
                     // sends the new value and SaveError can invert it on failure.
@@ -76,10 +73,7 @@ namespace ClickSnap.SettingsSection.ViewModels
             }
             set
             {
-                var oldValue = marketingConsentLoaded;
-                var hasNewValue = oldValue != value;
-
-                if (hasNewValue)
+                if (marketingConsentLoaded != value)
                 {
                     marketingConsentLoaded = value;
                     OnPropertyChanged(nameof(MarketingConsentLoaded));

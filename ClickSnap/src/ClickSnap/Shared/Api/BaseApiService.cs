@@ -74,9 +74,8 @@ namespace ClickSnap.Shared.Api
         /// </summary>
         protected async Task<T> SendAsync<T>(HttpRequestMessage message, CancellationToken token = default(CancellationToken)) where T : class, IPayloadModel
         {
-            HttpResponseMessage response;
             var httpClient = new HttpClient();
-            response = await httpClient.SendAsync(message, HttpCompletionOption.ResponseContentRead, token);
+            var response = await httpClient.SendAsync(message, HttpCompletionOption.ResponseContentRead, token);
             if (response.IsSuccessStatusCode)
             {
                 var stringContent = await response.Content.ReadAsStringAsync();
@@ -109,8 +108,7 @@ namespace ClickSnap.Shared.Api
             }
             // Non-success HTTP statuses and bodies that deserialize to null both end here. The
             // status name becomes the exception message.
-            var code = response.StatusCode;
-            throw new Exception(code.ToString());
+            throw new Exception(response.StatusCode.ToString());
         }
 
         /// <summary>
@@ -123,7 +121,7 @@ namespace ClickSnap.Shared.Api
             switch (code)
             {
                 case ApiErrorCodes.InvalidRefreshToken:
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<ISessionService>().LogoutUser(false);
+                    ServiceLocator.Current.GetInstance<ISessionService>().LogoutUser(false);
                     break;
                 case ApiErrorCodes.Brandfest:
                     UserDialogs.Instance.HideLoading();
@@ -138,7 +136,7 @@ namespace ClickSnap.Shared.Api
                     // ApiErrorCodes.
                     if (code >= ApiErrorCodes.ArgumentError && code <= ApiErrorCodes.IncorrectConfirmationTokenSent)
                     {
-                        CommonServiceLocator.ServiceLocator.Current.GetInstance<ISessionService>().LogoutUser(false);
+                        ServiceLocator.Current.GetInstance<ISessionService>().LogoutUser(false);
                         break;
                     }
 
@@ -177,8 +175,7 @@ namespace ClickSnap.Shared.Api
 
             // On Android the signer writes method and path into headers named "Method" and "Path".
             // Other platforms use "X-Http-Method" and "X-Http-Path".
-            var urlString = Device.RuntimePlatform;
-            if (urlString == "Android")
+            if (Device.RuntimePlatform == "Android")
             {
                 signer.AuthorizeRequest(request, "Method", "Path");
             }

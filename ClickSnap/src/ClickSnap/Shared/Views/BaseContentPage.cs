@@ -13,10 +13,10 @@ namespace ClickSnap.Shared.Views
             // page's title.
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "");
             // Safe area and logo title apply only on iOS; other platforms keep defaults.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 On<iOS>().SetUseSafeArea(true);
-                Xamarin.Forms.NavigationPage.SetTitleIcon(this, (FileImageSource)"logo.png");
+                Xamarin.Forms.NavigationPage.SetTitleIcon(this, "logo.png");
             }
             TapLock = new TapLock();
         }

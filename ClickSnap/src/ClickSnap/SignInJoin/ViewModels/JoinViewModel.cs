@@ -108,7 +108,7 @@ namespace ClickSnap.SignInJoin.ViewModels
 
             // Sent even when registration returned null, so subscribers must handle a null session
             // payload.
-            MessagingCenter.Send(new MessageModel<UserSessionModel>((UserSessionModel)newUser), MessageNames.UserJoined);
+            MessagingCenter.Send(new MessageModel<UserSessionModel>(newUser), MessageNames.UserJoined);
         }
 
         #endregion

@@ -89,7 +89,7 @@ namespace ClickSnap.SignInJoin.ViewModels
             // Action.
             async void nextCallback()
             {
-                MessagingCenter.Send(new MessageModel<UserSessionModel>((UserSessionModel)user), MessageNames.UserLoggedIn);
+                MessagingCenter.Send(new MessageModel<UserSessionModel>(user), MessageNames.UserLoggedIn);
 
                 var viewModel = new ConsentsViewModel(ApiUsersService, SessionService, consents, DialogService, ApiStaticContentService, user);
                 await Navigation.PushModalAsync(new NavigationPage(new ConsentsPage(viewModel)), false);
@@ -124,7 +124,7 @@ namespace ClickSnap.SignInJoin.ViewModels
             // LoadAccountBalance above still runs when user is null.
             if (user != null)
             {
-                MessagingCenter.Send(new MessageModel<UserSessionModel>((UserSessionModel)user), MessageNames.UserLoggedIn);
+                MessagingCenter.Send(new MessageModel<UserSessionModel>(user), MessageNames.UserLoggedIn);
                 DialogService.ShowAlert(SignInViewModelConstants.Welcome, SignInViewModelConstants.WelcomeBackMessage,
                     AppConstants.OkMessage);
             }

@@ -19,7 +19,7 @@ namespace ClickSnap.SignInJoin.Views
             // PageViewModel casts BindingContext, so BindingContext must be set first; otherwise
             // the cast yields null and this line throws.
             PageViewModel.Navigation = Navigation;
-            ToolbarItems.Add(new ToolbarItem(Strings._16324, null, new Action(OnBack), ToolbarItemOrder.Primary, 0));
+            ToolbarItems.Add(new ToolbarItem(Strings._16324, null, OnBack, ToolbarItemOrder.Primary, 0));
         }
         private JoinViewModel PageViewModel => BindingContext as JoinViewModel;
 

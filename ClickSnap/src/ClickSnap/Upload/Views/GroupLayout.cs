@@ -70,8 +70,7 @@ namespace ClickSnap.Upload.Views
         {
             var measure = MeasureContent(Width, Height);
             IsExpanded = true;
-            var size = measure.Request;
-            HeightRequest = size.Height;
+            HeightRequest = measure.Request.Height;
             OnSizeChanged();
         }
 

@@ -105,7 +105,7 @@ namespace ClickSnap.Upload.Views
                 label.Text = string.Format("{0}", i + 1);
                 label.TextColor = Color.FromHex("#cb3535");
                 label.FontSize = 16;
-                label.FontAttributes = global::Xamarin.Forms.FontAttributes.Bold;
+                label.FontAttributes = FontAttributes.Bold;
 
 				// Numbers above MaxReceiptRedemptions stay visible but disabled and grey, with no tap
 				// handler, so they can never become the selected quantity.

@@ -45,7 +45,7 @@ namespace ClickSnap.Upload.Views
 
         public event EventHandler SelectionHandler;
 
-		public RetailerSelectorView (ClickSnap.Deals.Models.RetailerModel model)
+		public RetailerSelectorView (RetailerModel model)
 		{
 		    // Taps within 500 ms of construction are ignored too.
 		    selectedTime = DateTime.UtcNow;

@@ -201,9 +201,7 @@ namespace ClickSnap.Upload.Views
 				// time. This matches the day filter in PopulateDeals.
 				for (var i = 0; i < 7; i++) 
                 {
-                    DateTime now = DateTime.Now.Date;
-                    var added = now.AddDays(-i);
-					var day = new DaySelectorView(added);
+					var day = new DaySelectorView(DateTime.Now.Date.AddDays(-i));
 					day.SelectionHandler += Day_SelectionHandler;
 					DaysLayout.Children.Add(day);
 				}

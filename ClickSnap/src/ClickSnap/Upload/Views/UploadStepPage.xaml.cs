@@ -50,7 +50,7 @@ namespace ClickSnap.Upload.Views
         /// </summary>
         protected async void Handle_Clicked(object sender, EventArgs e)
         {
-            var apiDeals = CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiDealsService>();
+            var apiDeals = ServiceLocator.Current.GetInstance<IApiDealsService>();
 
             if (!IsAuthenticated)
             {
@@ -58,7 +58,7 @@ namespace ClickSnap.Upload.Views
             }
             else if ((apiDeals != null) && (apiDeals.CachedDeals != null) && (apiDeals.CachedDeals.Count > 0) && (apiDeals.CachedRetailers != null) && (apiDeals.CachedRetailers.Count > 0))
             {
-                await Navigation.PushAsync(CommonServiceLocator.ServiceLocator.Current.GetInstance<SelectOfferPage>(), false);
+                await Navigation.PushAsync(ServiceLocator.Current.GetInstance<SelectOfferPage>(), false);
             }
         }
     }

@@ -17,8 +17,7 @@ namespace ClickSnap.Shared.Autofac.Modules
             // a new page.
             builder.RegisterType<MainPage>();
             builder.RegisterType<DealsPage>();
-            // Fully qualified, so the name can't resolve to another TermsAndConditions member.
-            builder.RegisterType<global::ClickSnap.TermsAndConditions>();
+            builder.RegisterType<TermsAndConditions>();
             builder.RegisterType<SelectOfferPage>();
             builder.RegisterType<UploadProgressPage>();
             builder.RegisterType<SignInJoinPage>();

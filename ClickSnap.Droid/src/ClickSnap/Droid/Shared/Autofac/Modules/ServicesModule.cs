@@ -22,7 +22,7 @@ namespace ClickSnap.Droid.Shared.Autofac.Modules
             // The device info singleton is registered as an existing instance, so the container
             // shares it and creates none of its own.
             builder.RegisterInstance(DeviceInfoProvider.Instance).As<IDeviceInfoProvider>();
-            builder.RegisterType<global::ClickSnap.Droid.Helpers.StatusBar>().As<IStatusBarHelper>();
+            builder.RegisterType<StatusBar>().As<IStatusBarHelper>();
         }
     }
 }
